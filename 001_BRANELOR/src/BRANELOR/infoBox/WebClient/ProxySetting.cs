@@ -1,0 +1,98 @@
+using System;
+using System.Windows.Forms;
+using infoBoxWebClient;
+
+namespace BRANELOR.infoBox.WebClient {
+    public partial class ProxySetting : Form {
+        /// <summary>
+        /// The owning form must be a frmInfoBoxWebClient; every member below casts it without a
+        /// check, so any other form throws InvalidCastException.
+        /// </summary>
+        private Form form;
+        private bool frmChanged;
+        public ProxySetting(Form f) {
+            InitializeComponent();
+            this.form = f;
+            // DataSource is set before SelectedItem so the saved mode and type can be selected
+            // from the bound lists.
+            this.comboBoxModus.DataSource = ((frmInfoBoxWebClient)form).getModeList();
+            this.comboBoxType.DataSource = ((frmInfoBoxWebClient)form).getTypeList();
+
+            //Setzte die Konfigurationswerte
+            if(((frmInfoBoxWebClient)form).DefaultProxy())
+                checkBoxDefaultProxy.CheckState = CheckState.Checked;
+
+            textBoxProxyAdress.Text = ((frmInfoBoxWebClient)form).ProxyAdress();
+            comboBoxModus.SelectedItem = ((frmInfoBoxWebClient)form).ProxyModus();
+            comboBoxType.SelectedItem = ((frmInfoBoxWebClient)form).ProxyType();
+
+
+        }
+        private bool defaultPrxyBool() {
+            if(checkBoxDefaultProxy.CheckState==CheckState.Checked)
+                return true;
+            else
+                return false;
+        }
+
+        private void btnPrxyAbbr_Click(object sender, EventArgs e) {
+            this.Dispose(true);
+        }
+
+        private void btnPrxySave_Click(object sender, EventArgs e) {
+            string proxyAdress = textBoxProxyAdress.Text;
+            // Saving only acts if a field was edited or the default-proxy box differs from the
+            // stored value; otherwise the click does nothing and the dialog stays open.
+            if(frmChanged || ((frmInfoBoxWebClient)form).DefaultProxy() != defaultPrxyBool()) {
+                DialogResult d = MessageBox.Show("Achtung ! Sobald Sie die Proxy-Einstellungen verändern, muss das Programm neu gestartet werden. Änderung sichern und das Programm neu starten ?", "Speichern...", MessageBoxButtons.YesNo);
+                if(d == DialogResult.Yes) {
+                    
+                    if(!string.IsNullOrEmpty(proxyAdress)&& !proxyAdress.StartsWith("http://")) {
+                        proxyAdress = "http://"+proxyAdress;
+                    }
+
+                    ((frmInfoBoxWebClient)form).KonfigSave(proxyAdress, (string)comboBoxModus.SelectedItem, (string)comboBoxType.SelectedItem, defaultPrxyBool());
+                    ((frmInfoBoxWebClient)form).Logging(prepareFormatedLogLine("Programmende", '=', 80, 15)+"\n");
+                    // The new proxy settings take effect only after the restart, so it runs after
+                    // the configuration is saved and the end line is logged.
+                    Application.Restart();
+                }
+                else {
+                    this.Dispose(true);
+                }
+            }
+            
+        }
+        /// <summary>
+        /// Any text change marks the form as changed, including a retype of the same address.
+        /// </summary>
+        private void textBoxProxyAdress_TextChanged(object sender, EventArgs e) {
+            frmChanged = true;
+        }
+
+        private void comboBoxModus_SelectionChangeCommitted(object sender, EventArgs e) {
+            frmChanged = true;
+        }
+
+        private void comboBoxType_SelectionChangeCommitted(object sender, EventArgs e) {
+            frmChanged = true;
+        }
+
+        /// <summary>
+        /// Builds a header line: the text padded with one space on each side, then leadLength fill
+        /// chars in front, then filled on the right up to length. For "Programmende" with '=', 80
+        /// and 15: 15 '=', " Programmende ", then 51 '=' for 80 in all. Text longer than the room
+        /// left is not cut.
+        /// </summary>
+        private string prepareFormatedLogLine(string outputString, char fillChar = '#', int length = 80, int leadLength = 15) {
+            //Berechnet eine Überschrift für eine Logging Kopfzeile
+            string _outputString = "";
+
+                _outputString += " " + outputString + " ";
+                _outputString = _outputString.PadLeft(leadLength + _outputString.Length, fillChar);
+                _outputString = _outputString.PadRight(length, fillChar);
+
+            return _outputString;
+        }
+    }
+}
