@@ -397,7 +397,8 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
         {
             get
             {
-                return appEntryType;
+                // The static initializer of cultureInfo reads this before appEntryType is set.
+                return appEntryType ?? typeof(ClientToolbox);
             }
             set
             {
@@ -468,7 +469,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
         {
             get
             {
-                return @"RSA_KEY_2048_PLACEHOLDER";
+                return @"<RSAKeyValue><Modulus>mQmAKA5ewYLJkNoXwF/VpGPFYN+64gVxHxH2V8WmrzIKq9QBWM4/lOd/OXB+4Av7rdHMMqrdZqZImCc2NmNsxfIGS7rj+TQVk7U1f5rzjcoA7nmDEv2qDAPFstf+tfpsx+Sv9FZRcht/LxCy3gPpQtzCXvW/t3sbqxnIiWSDWb7dQ1ed6qcB363RCjNr11UUzRc+Ju79ug/Wcfl2qRXNBiKqsjvgk0Nrusj7VmuQ9XwUWCHqqXUSFQ7FrnXM9UCTRUu5BD08sQs553piD+xVeEDoSDcIrETB/TwipB3486esEOgbZKD46l6Yeod/uc6K6qPfDvBSn4RpJxwTCpnh9w==</Modulus><Exponent>AQAB</Exponent><P>tD4ebteGRlCHGF3BBXDzDQT9eHEGRv50cnvaDIAsP+gSlx9heJ4+ld+PqSTwW1ioolbcDIwBQ1B9kwNaS0rCPwvcWt7bCdsAZCpchwEd2PrOqFrc8YyW0vc69xCt2cxSVlPcpZzGKRd8zHVj2k3fV0/thm7Tmih3mDmO0xOOrqk=</P><Q>2VwZncrJp19Jt3gbkT64lovFnFc0VNvwDQm1myduBU6X2tM+e/Vb5hEZcBuf9Jz2+VdMsTU5+/db1FzkippZPORjrJTurqoVklJqBXWz/qYVp/KJ5yPUJbBQ3eEbNQowiWSQLF1+nVUkCUoNeOLwKlag43woXQsKyIcbxY/zj58=</Q><DP>frnGL+x8zedEdM9GLQsy+A5wIERnQ3cYbH3D21Iqymvi1joMEABCxKFAoo4EKFV3i1xCrteo86keAUU0MQfI9wbh0Uoq+wztg399OraAQ9RjhF8ORQ6x5HZLEPa7JQzRPz0LP62wbafD6QUIRa7Gvt7Fg+VcBWE6ZN7jGmj/wrE=</DP><DQ>ZEztvTSwrT15ZOJVxkZtI3tIKwbKrUX4leufFAOz71r/FAla0hS83YOSe3sj6trr1M+GIlfvc+gHRg2/oH3tI/44SJFJOuxdm/HP3skb0CyP3bo8DJ8p7GJaTqjrxyP2ldAD/5T9Mljxkh/L67a9IKxs/cxzS8wmo7ZFCHuO5v0=</DQ><InverseQ>cgX+4qeZy+R4jxYNNi/Ca9M+uZ8B5XZCD+eII6pm71edjODNRVz88il5EXVU04oFUBhidXnLcFnanj5vTOBRQZL6BWvLt5T5M/O5GzfBjlTITfvgaPT04bzzkw4zrl0XS622Zwk1qThHJbVTV2DPJ4MOdNXSkq+lsykOXac7nZc=</InverseQ><D>NDOkboVwVwvY27s5DNrj0j5iLohChCSdEJ8c65W1JN+p+jDIANXhpFZO9HXmIWCVChadU88q1H/2FUiS2nyRtve2pBBtAS1+CrNuO0fMulnkdXQnfMvgPFbxEe9RqBtzDcB5MJxdDdJJUPGeQdMNt0v8VU34horMxlF2MT+C+pJz4NmuwgFKFoWJiqPv86Z9xLlknzRiilw0u1HgVb4gdmmo2dtC5iNnIAg+I3x1sJEw67HeWpyWxn7k20MuhWhRjCX//Kkata/kvjn3q1D5CgRAp0Jqi7sfTUZlSmZisWxC9A+h3FD0vCWFjjGjIVv1ei7jlU8d/Dq5SNB+kzniEQ==</D></RSAKeyValue>";
             }
         }
 
@@ -537,7 +538,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
         {
             get
             {
-                string[] result = new string[] { "AES_KEY_256_PLACEHOLDER", "AES_IV_256_PLACEHOLDER" };
+                string[] result = new string[] { "bu9Zj5KeE0NRTjH4liFpwiHnmvonZwBBCMrGLP/yLTY=", "QGieru5qSJn5SR9QgC9CnA==" };
                 return result;
             }
         }

@@ -304,6 +304,11 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
         /// <param name="fieldID">id</param>
         /// <param name="fieldName">name</param>
         /// <returns>entsprechenden Konfigurationsdatei</returns>
+        public string GetConfigValue(string fieldId)
+        {
+            return GetConfigValue(fieldId, "Wert");
+        }
+
         public string GetConfigValue(string fieldId, string fieldName)
         {
             return GetConfigValue(fieldId, fieldName, "");

@@ -230,7 +230,8 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
             WARN = 4,
             FATAL = 5,
             ALL = 6,
-            OFF = 7
+            OFF = 7,
+            INVALID = -1
         }
         // Názvy logovacích úrovní
         public struct LogLevelDisplay
