@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Tordelor.InfoBoxWebClient.Helpers.Boxes;
+using Tordelor.InfoBoxWebClient.Helpers.Tools;
+using Xunit;
+
+namespace InfoBoxWebClient.Tests
+{
+    public class ReportInfoTests
+    {
+        private static string Read(string path) => File.ReadAllText(path, ReportInfo.GetLdtEncodingFromFilename(path));
+
+        [Fact]
+        public void Ldt2FileListHasOneReportPerOrderAndReportInfoReadsItsFields()
+        {
+            using (var temp = new TempFolder())
+            {
+                string path = temp.Combine("LD012345.ldt");
+                Ldt.WriteLdt2(path);
+
+                XmlDocument list = FileListViewer.BuildFileReportList(path, null);
+                XmlElement sender = (XmlElement)list.SelectSingleNode("file_list/sender");
+                Assert.Equal("12345", sender.GetAttribute("name"));
+                var reports = sender.SelectNodes("report").Cast<XmlElement>().ToList();
+                Assert.Equal(new[] { "4711", "4712" }, reports.Select(r => r.GetAttribute("name")));
+
+                ReportInfo info = Report.GetContainedReports(path, Read(path))[0].GetReportInfo();
+                Assert.Equal(ReportInfo.ReportType.Ldt2, info.Type);
+                Assert.Equal(("Müller", "Hans", "01.02.1960", "Endbefund", "05.12.2026"), (info.LastName, info.FirstName, info.BirthDate, info.ReportState, info.ReportDate));
+                string rtf = ReportInfo.Create(ReportInfo.ReportType.Ldt2, reports[1].GetAttribute("content"), "12345").ToRtf();
+                Assert.Contains("Kontrolle empfohlen", rtf);
+                Assert.Contains("Teilbefund", rtf);
+            }
+        }
+
+        [Fact]
+        public void Ldt3ReportHasResultsAndPdfAndRendersAsRtf()
+        {
+            using (var temp = new TempFolder())
+            {
+                string path = temp.Combine("Z01_777_20261205.ldt");
+                Ldt.WriteLdt3(path);
+                string content = Read(path);
+
+                XmlDocument list = FileListViewer.BuildFileReportList(path, null);
+                Assert.Equal("777", ((XmlElement)list.SelectSingleNode("file_list/sender")).GetAttribute("name"));
+                Assert.NotNull(list.SelectSingleNode("file_list/sender/file"));
+
+                ReportInfo info = Report.GetContainedReports(path, content).Single().GetReportInfo();
+                Assert.Equal(ReportInfo.ReportType.Ldt3, info.Type);
+                Assert.Equal(("01.02.1960", "Vorläufiger Befund", "05.12.2026"), (info.BirthDate, info.ReportState, info.ReportDate));
+                Assert.True(info.HasPdf);
+
+                var results = ReportInfo.Ldt3ReportInfo.GetTestResults(content);
+                Assert.Equal(new[] { "Natrium 140 mmol/l ", "K 5.9 mmol/l korrigiert" }, results.Select(r => $"{r.Name} {r.Value} {r.Unit} {r.StateText}"));
+
+                var pdf = ReportInfo.Ldt3ReportInfo.GetPdfAttachments(content).Single();
+                Assert.Equal("befund", pdf.Key);
+                Assert.Equal(Ldt.Pdf, Convert.FromBase64String(pdf.Value));
+
+                using (var box = new RichTextBox())
+                {
+                    box.Rtf = info.ToRtf();
+                    Assert.Contains("Müller, Hans", box.Text);
+                    Assert.Contains("Natrium", box.Text);
+                }
+            }
+        }
+
+        [Fact]
+        public void VersionAndReportsOfContentWithoutMarkers()
+        {
+            Assert.Equal((3, 2, 19), V(Ldt.Rec("0001", "LDT3.2.19")));
+            Assert.Equal((2, 1014, 1), V("0199212LDT1014.01"));
+            Assert.Equal((1, 2, 10), V("0149211" + "10/02"));
+            Assert.Equal((0, 0, 0), V("irgendwas"));
+            Assert.Empty(Report.GetContainedReports("x", "0143101Muster\r\n"));
+            Assert.Equal(ReportInfo.ReportType.Unknown, new Report("x", "", null, "").GetReportInfo().Type);
+            Assert.Equal(string.Empty, ReportInfo.Ldt2ReportInfo.GetBarcode("0143101Muster\r\n"));
+        }
+
+        private static (int, int, int) V(string content)
+        {
+            LdtVersion version = LdtVersion.GetFromContentString(content);
+            return (version.Major, version.Minor, version.Revision);
+        }
+
+        [Fact]
+        public void ArchiveSearchFindsLdt3PatientAndStateOrNothing()
+        {
+            using (var temp = new TempFolder())
+            {
+                string path = temp.Combine("a.ldt");
+                Ldt.WriteLdt3(path, "Mustermann");
+                var found = Ldt3Tools.GetArchiveSearchFileData(new FileInfo(path), "muster");
+                Assert.Equal("Mustermann", found[0]);
+                Assert.Equal("Vorläufiger Befund", found[3]);
+                Assert.Equal("NA (140)", found[4]);
+                Assert.Null(Ldt3Tools.GetArchiveSearchFileData(new FileInfo(path), "Schulz"));
+                Assert.Null(Ldt3Tools.GetArchiveSearchFileData(new FileInfo(path), " , "));
+            }
+        }
+
+        [Fact]
+        public void ViewerListsTheReportShowsItAndKeepsPdfOffWithoutTheFeature()
+        {
+            using (var temp = new TempFolder())
+            {
+                TordelorMessageBox.PreventShow = true;
+                FeatureLicense.Activate(null);
+                string path = temp.Combine("Z01_777_20261205.ldt");
+                Ldt.WriteLdt3(path);
+
+                using (var box = new FileListViewerBox(FileListViewer.BuildFileReportList(path, null)))
+                {
+                    box.Show();
+                    Application.DoEvents();
+                    var files = (ListBox)box.Controls.Find("listBoxFiles", true).Single();
+                    Assert.Single(files.Items);
+                    files.SelectedIndex = 0;
+                    Assert.Contains("Müller", ((RichTextBox)box.Controls.Find("richTextBoxInfo", true).Single()).Text);
+                    Assert.False(box.Controls.Find("showPdf", true).Single().Enabled);
+                }
+            }
+        }
+    }
+}
