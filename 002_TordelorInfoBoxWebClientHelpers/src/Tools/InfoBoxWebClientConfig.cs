@@ -230,11 +230,11 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
 			set
 			{
 				configItems.ParamSavePfad = value;
-				// A trailing backslash is always added, so an empty value becomes a bare
-				// backslash; null throws NullReferenceException.
-				if (!configItems.ParamSavePfad.EndsWith("\\"))
+				// A trailing directory separator (a backslash on Windows) is always added, so an
+				// empty value becomes a bare separator; null throws NullReferenceException.
+				if (!configItems.ParamSavePfad.EndsWith(Path.DirectorySeparatorChar.ToString()))
 				{
-					configItems.ParamSavePfad = configItems.ParamSavePfad + "\\";
+					configItems.ParamSavePfad = configItems.ParamSavePfad + Path.DirectorySeparatorChar;
 				}
 			}
 		}
@@ -269,9 +269,9 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
 			set
 			{
 				configItems.ParamLogPfad = value;
-				if (!configItems.ParamLogPfad.EndsWith("\\"))
+				if (!configItems.ParamLogPfad.EndsWith(Path.DirectorySeparatorChar.ToString()))
 				{
-					configItems.ParamLogPfad = configItems.ParamLogPfad + "\\";
+					configItems.ParamLogPfad = configItems.ParamLogPfad + Path.DirectorySeparatorChar;
 				}
 			}
 		}
@@ -289,10 +289,10 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
 			{
 				configItems.ParamArchivPfad = value;
 				// Unlike the other paths, a null or empty value is kept as is, without a
-				// backslash.
-				if (!string.IsNullOrEmpty(value) && !configItems.ParamArchivPfad.EndsWith("\\"))
+				// separator.
+				if (!string.IsNullOrEmpty(value) && !configItems.ParamArchivPfad.EndsWith(Path.DirectorySeparatorChar.ToString()))
 				{
-					configItems.ParamArchivPfad = configItems.ParamArchivPfad + "\\";
+					configItems.ParamArchivPfad = configItems.ParamArchivPfad + Path.DirectorySeparatorChar;
 				}
 			}
 		}
@@ -607,7 +607,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
 			}
 
 			// These defaults depend on the process working directory, not the executable folder;
-			// each path setter then adds a trailing backslash.
+			// each path setter then adds a trailing separator.
 			string currentDirectory = Directory.GetCurrentDirectory();
 			ParamEinsender = editor.GetConfigValue("Einsender", "Wert", "99999");
 			ParamSavePfad = editor.GetConfigValue("SavePfad", "Wert", Path.Combine(currentDirectory, "eingang"));

@@ -1,30 +1,29 @@
 using System;
 using System.Windows.Forms;
-using infoBoxWebClient;
+using Tordelor.InfoBoxWebClient.Helpers.Tools;
 
 namespace BRANELOR.infoBox.WebClient {
     public partial class ProxySetting : Form {
         /// <summary>
-        /// The owning form must be a frmInfoBoxWebClient; every member below casts it without a
-        /// check, so any other form throws InvalidCastException.
+        /// The client settings the proxy values are read from and saved to.
         /// </summary>
-        private Form form;
+        private InfoBoxWebClientConfig form;
         private bool frmChanged;
-        public ProxySetting(Form f) {
+        public ProxySetting(InfoBoxWebClientConfig f) {
             InitializeComponent();
             this.form = f;
             // DataSource is set before SelectedItem so the saved mode and type can be selected
             // from the bound lists.
-            this.comboBoxModus.DataSource = ((frmInfoBoxWebClient)form).getModeList();
-            this.comboBoxType.DataSource = ((frmInfoBoxWebClient)form).getTypeList();
+            this.comboBoxModus.DataSource = form.ProxyTransportTypeList;
+            this.comboBoxType.DataSource = form.ProxyCredentialTypeList;
 
             //Setzte die Konfigurationswerte
-            if(((frmInfoBoxWebClient)form).DefaultProxy())
+            if(form.ProxyUseDefault)
                 checkBoxDefaultProxy.CheckState = CheckState.Checked;
 
-            textBoxProxyAdress.Text = ((frmInfoBoxWebClient)form).ProxyAdress();
-            comboBoxModus.SelectedItem = ((frmInfoBoxWebClient)form).ProxyModus();
-            comboBoxType.SelectedItem = ((frmInfoBoxWebClient)form).ProxyType();
+            textBoxProxyAdress.Text = form.ProxyAdress;
+            comboBoxModus.SelectedItem = form.ProxyTransportMode;
+            comboBoxType.SelectedItem = form.ProxyCredentialType;
 
 
         }
@@ -43,7 +42,7 @@ namespace BRANELOR.infoBox.WebClient {
             string proxyAdress = textBoxProxyAdress.Text;
             // Saving only acts if a field was edited or the default-proxy box differs from the
             // stored value; otherwise the click does nothing and the dialog stays open.
-            if(frmChanged || ((frmInfoBoxWebClient)form).DefaultProxy() != defaultPrxyBool()) {
+            if(frmChanged || form.ProxyUseDefault != defaultPrxyBool()) {
                 DialogResult d = MessageBox.Show("Achtung ! Sobald Sie die Proxy-Einstellungen verändern, muss das Programm neu gestartet werden. Änderung sichern und das Programm neu starten ?", "Speichern...", MessageBoxButtons.YesNo);
                 if(d == DialogResult.Yes) {
                     
@@ -51,8 +50,12 @@ namespace BRANELOR.infoBox.WebClient {
                         proxyAdress = "http://"+proxyAdress;
                     }
 
-                    ((frmInfoBoxWebClient)form).KonfigSave(proxyAdress, (string)comboBoxModus.SelectedItem, (string)comboBoxType.SelectedItem, defaultPrxyBool());
-                    ((frmInfoBoxWebClient)form).Logging(prepareFormatedLogLine("Programmende", '=', 80, 15)+"\n");
+                    form.ProxyAdress = proxyAdress;
+                    form.ProxyTransportMode = (string)comboBoxModus.SelectedItem;
+                    form.ProxyCredentialType = (string)comboBoxType.SelectedItem;
+                    form.ProxyUseDefault = defaultPrxyBool();
+                    form.SaveConfig();
+                    ClientToolbox.Logger.Info(prepareFormatedLogLine("Programmende", '=', 80, 15)+"\n");
                     // The new proxy settings take effect only after the restart, so it runs after
                     // the configuration is saved and the end line is logged.
                     Application.Restart();

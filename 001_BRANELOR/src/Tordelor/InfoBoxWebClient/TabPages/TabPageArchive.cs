@@ -409,7 +409,7 @@ namespace Tordelor.InfoBoxWebClient.TabPages
                     }
                     else
                     {
-                        new FileListViewerBox(FileListViewer.BuildFileReportList(filename)).ShowDialog();
+                        new FileListViewerBox(FileListViewer.BuildFileReportList(filename, null)).ShowDialog();
                     }
                 }
             }
@@ -498,7 +498,7 @@ namespace Tordelor.InfoBoxWebClient.TabPages
                                 dateNode.Nodes.Add(prevNode);
 
                                 // Untersuchungsergebnis
-                                if (reportInfo.Type == ReportInfo.ReportType.Ldt3Report)
+                                if (reportInfo.Type == ReportInfo.ReportType.Ldt3)
                                 {
                                     foreach (ReportInfo.TestResult testResult in ReportInfo.Ldt3ReportInfo.GetTestResults(report.Content))
                                     {
@@ -554,7 +554,7 @@ namespace Tordelor.InfoBoxWebClient.TabPages
             {
                 if (!string.IsNullOrEmpty(e.Node.Name) && File.Exists(e.Node.Name))
                 {
-                    new FileListViewerBox(FileListViewer.BuildFileReportList(e.Node.Name)).ShowDialog();
+                    new FileListViewerBox(FileListViewer.BuildFileReportList(e.Node.Name, null)).ShowDialog();
                 }
             }
             catch (Exception ex)

@@ -11,7 +11,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
 
     using global::Tordelor.InfoBoxWebClient.Helpers.Tools;
 
-    using static SimpleDialog;
+    using SimpleDialog;
 
     using ApplicationException = System.ApplicationException;
 
@@ -101,7 +101,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
 
                     if (string.IsNullOrEmpty(this.userPasswordPrompt))
                     {
-                        TordelorMessageBox.ShowPasswordInputDialog("Passwort eingeben", "Bitte geben Sie Ihr Passwort ein", string.Empty, out this.userPasswordPrompt);
+                        TordelorMessageBox.ShowPasswordInputDialog("Passwort eingeben", "Bitte geben Sie Ihr Passwort ein", string.Empty, out this.userPasswordPrompt, InputBoxResultType.Any);
 
                         if (string.IsNullOrEmpty(this.userPasswordPrompt))
                         {
@@ -206,7 +206,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
                 string soapString = container.TypeXmlString;
 
                 var list2Send = new List<string>();
-                if (container.Container == StructsEnumCodes.Container.COMPORT_CLIENT_KEY_VERSION)
+                if (container.Container == StructsEnumCodes.Container.KEY_GET)
                 {
                     list2Send.Add(soapString);
                 }
@@ -219,7 +219,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
                 }
 
                 List<string> result;
-                if (container.Container == StructsEnumCodes.Container.COMPORT_CLIENT_KEY_VERSION)
+                if (container.Container == StructsEnumCodes.Container.KEY_GET)
                 {
                     result = this.service2Client.DoFunctionString(list2Send);
                 }
@@ -230,7 +230,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
                     result = new List<string>();
                     if (resultEncrypted.Count > 0)
                     {
-                        result.Add(infoBoxCrypt.DecryptAes(resultEncrypted[0]));
+                        result.Add(infoBoxCrypt.DecryptAes(resultEncrypted[0], false));
                     }
                 }
 
@@ -497,7 +497,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
                 }
                 this.infoBoxContainer.Set2GetLabInfo();
                 List<string> list = this.DoFunctionString(this.infoBoxContainer);
-                return list != null && list.Count > 0 ? this.DoFunctionString(this.infoBoxContainer)[0] : string.Empty;
+                return list != null && list.Count > 0 ? list[0] : string.Empty;
             }
             catch (Exception ex)
             {
@@ -524,7 +524,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
 
                 this.infoBoxContainer.Set2SendLogs(ClientToolbox.LoggerPath);
                 List<string> list = this.DoFunctionString(this.infoBoxContainer);
-                return list != null && list.Count > 0 ? this.DoFunctionString(this.infoBoxContainer)[0] : "0";
+                return list != null && list.Count > 0 ? list[0] : "0";
             }
             catch (Exception ex)
             {
@@ -1075,7 +1075,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
         /// </summary>
         public void StartUpdate()
         {
-            DirectoryInfo webClient = new DirectoryInfo(new AssemblyInfo(typeof(global::InfoBoxWebClient).Assembly).Directory);
+            DirectoryInfo webClient = new DirectoryInfo(new AssemblyInfo(typeof(global::Tordelor.InfoBoxWebClient.InfoBoxWebClient).Assembly).Directory);
             DirectoryInfo tempUpdate = new DirectoryInfo(Path.Combine(webClient.FullName, "updates", "tmp"));
 
             File.Copy(Path.Combine(tempUpdate.FullName, ClientToolbox.InfoWebClientUpdaterExe), Path.Combine(webClient.FullName, "updates", ClientToolbox.InfoWebClientUpdaterExe), true);
