@@ -666,6 +666,8 @@ namespace Tordelor.InfoBoxWebClient.TabPages
             this.treeViewArchiveFiles.ImageList = this.imageListArchive;
             this.treeViewArchiveFiles.Location = new System.Drawing.Point(3, 16);
             this.treeViewArchiveFiles.Name = "treeViewArchiveFiles";
+            // Node paths are joined to the archive folder, so they use the platform's separator.
+            this.treeViewArchiveFiles.PathSeparator = Path.DirectorySeparatorChar.ToString();
             treeNode1.Name = "NodeRoot";
             treeNode1.Text = "Archiv";
             this.treeViewArchiveFiles.Nodes.AddRange(new System.Windows.Forms.TreeNode[] {

@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Tordelor.InfoBoxWebClient;
+using Tordelor.InfoBoxWebClient.Helpers.Tools;
+using Tordelor.InfoBoxWebClient.TabPages;
+using Xunit;
+
+namespace InfoBoxWebClient.Tests
+{
+    public class ClientTests
+    {
+        static ClientTests()
+        {
+            ClientToolbox.AppEntryType = typeof(MainForm);
+            TordelorMessageBox.PreventShow = true;
+        }
+
+        /// <summary>The shipped settings in a temp folder, with the folders they name.</summary>
+        private static string ShippedConfigIn(TempFolder temp, Func<string, string> change = null)
+        {
+            foreach (string folder in new[] { "eingang", "archiv", "log" })
+                Directory.CreateDirectory(temp.Combine(folder));
+            string path = temp.Combine("InfoBoxWebClient.exe.config");
+            File.WriteAllText(path, (change ?? (s => s))(File.ReadAllText(TestData.ShippedConfigPath)));
+            return path;
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
+
+        private static void Click(object target, string handler) =>
+            target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(target, new object[] { null, EventArgs.Empty });
+
+        /// <summary>Answers the next modal dialog (a question) with the given result.</summary>
+        private static void AnswerNextDialog(Form owner, DialogResult answer)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != owner && f.Modal);
+                if (dialog != null)
+                {
+                    timer.Stop();
+                    dialog.DialogResult = answer;
+                }
+            };
+            timer.Start();
+        }
+
+        [Fact]
+        public void SettingsLoadOverrideAndSaveRoundTripWithStoredPassword()
+        {
+            using (var temp = new TempFolder())
+            {
+                string path = ShippedConfigIn(temp);
+                var config = new InfoBoxWebClientConfig(path);
+                Assert.True(config.IsConfigLoaded);
+                Assert.Equal("12345", config.ParamEinsender);
+                Assert.False(config.LockConfig);
+
+                var overrides = new Dictionary<string, string> { { "EINSENDER", "999" }, { "PASSWORT", "geheim" } };
+                Assert.True(config.LoadCommandlineConfig(ref overrides));
+                Assert.True(config.LockConfig);
+                Assert.Equal("999", config.ParamEinsender);
+                Assert.True(config.SaveConfig());
+
+                var reread = new InfoBoxWebClientConfig(path);
+                Assert.True(reread.IsConfigLoaded);
+                Assert.Equal(("999", "geheim"), (reread.ParamEinsender, reread.ParamPasswort));
+                Assert.DoesNotContain("geheim", File.ReadAllText(path));
+            }
+        }
+
+        [Theory]
+        [InlineData("KundenNr=\"4711\"", "KundenNr=\"4712\"")]
+        [InlineData("Signatur=\"", "Signatur=\"AAAA")]
+        [InlineData("P_K=\"", "X_K=\"")]
+        public void SettingsWithoutFittingLabSignatureAreRefused(string original, string changed)
+        {
+            using (var temp = new TempFolder())
+            {
+                string path = ShippedConfigIn(temp, s => s.Replace(original, changed));
+                Assert.False(new InfoBoxWebClientConfig(path).IsConfigLoaded);
+            }
+        }
+
+        [Fact]
+        public void MainWindowShowsThreeTabsLocksOverriddenSettingsAndCleansOldArchiveFiles()
+        {
+            using (var temp = new TempFolder())
+            {
+                Directory.CreateDirectory("eingang");
+                Directory.CreateDirectory("log");
+                string old = temp.Combine("archiv", "2020", "01", "01", "alt.ldt");
+                string recent = temp.Combine("archiv", DateTime.Now.ToString("yyyy"), DateTime.Now.ToString("MM"), DateTime.Now.ToString("dd"), "neu.ldt");
+                foreach (string file in new[] { old, recent })
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(file));
+                    File.WriteAllText(file, "x");
+                }
+                DateTime longAgo = DateTime.Now.AddDays(-31);
+                File.SetCreationTime(old, longAgo);
+                File.SetLastWriteTime(old, longAgo);
+                File.SetLastAccessTime(old, longAgo);
+
+                var overrides = new Dictionary<string, string> { { "EINSENDER", "999" } };
+                using (var form = new MainForm(false, false, false, false, false, overrides))
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    Assert.Equal(new[] { "Abruf", "Konfiguration", "Archiv" }, Find<TabControl>(form, "tabControl").TabPages.Cast<TabPage>().Select(p => p.Text));
+                    Assert.Equal("999", Find<TextBox>(form, "textBoxEinsender").Text);
+                    Assert.False(Find<TableLayoutPanel>(form, "tableLayoutPanelSettings").Enabled);
+                    Assert.False(Find<Button>(form, "buttonSave").Enabled);
+                    Assert.Contains("Labor Beispiel", Find<RichTextBox>(form, "richTextBoxLabData").Text);
+                }
+
+                Assert.False(Directory.Exists(temp.Combine("archiv", "2020")));
+                Assert.True(File.Exists(recent));
+            }
+        }
+
+        [Fact]
+        public void ConfigTabSavesItsSettingsAndRefusesMissingFolders()
+        {
+            using (var temp = new TempFolder())
+            {
+                string path = ShippedConfigIn(temp);
+                using (var form = new Form())
+                {
+                    var tab = new TabPageConfig { Dock = DockStyle.Fill };
+                    form.Controls.Add(tab);
+                    tab.ClientConfig = new InfoBoxWebClientConfig(path);
+                    form.Show();
+
+                    Find<TextBox>(tab, "textBoxLogPfad").Text = "fehlt";
+                    Find<TextBox>(tab, "textBoxEinsender").Text = "54321";
+                    Click(tab, "ButtonSave_Click");
+                    Assert.Equal("12345", new InfoBoxWebClientConfig(path).ParamEinsender);
+
+                    Find<TextBox>(tab, "textBoxLogPfad").Text = "log";
+                    Find<CheckBox>(tab, "checkBoxProxy").Checked = true;
+                    Click(tab, "ButtonSave_Click");
+                    Assert.True(Find<Button>(tab, "buttonProxy").Visible);
+                }
+                var saved = new InfoBoxWebClientConfig(path);
+                Assert.Equal(("54321", true), (saved.ParamEinsender, saved.ParamShowProxy));
+            }
+        }
+
+        [Fact]
+        public void ArchiveTabFindsPatientAndRestoresCheckedFilesWithoutTimestamp()
+        {
+            using (var temp = new TempFolder())
+            {
+                string path = ShippedConfigIn(temp, s => s.Replace("name=\"ArchivTimestamp\" Wert=\"False\"", "name=\"ArchivTimestamp\" Wert=\"True\""));
+                string day = temp.Combine("archiv", DateTime.Now.ToString("yyyy"), DateTime.Now.ToString("MM"), DateTime.Now.ToString("dd"));
+                Directory.CreateDirectory(day);
+                Ldt.WriteLdt3(Path.Combine(day, "Z01_777_1.20261213101500_00.ldt"), "Mustermann");
+                Ldt.WriteLdt2(Path.Combine(day, "LD012345.ldt"));
+
+                using (var form = new Form())
+                {
+                    // Hosted as MainForm hosts it: the tab control is disabled while files are copied.
+                    var tab = new TabPageArchive { Dock = DockStyle.Fill, ClientConfig = new InfoBoxWebClientConfig(path) };
+                    var page = new TabPage();
+                    page.Controls.Add(tab);
+                    var tabs = new TabControl { Dock = DockStyle.Fill };
+                    tabs.TabPages.Add(page);
+                    form.Controls.Add(tabs);
+                    form.Show();
+                    Application.DoEvents();
+
+                    Find<TextBox>(tab, "textBoxSearchFilter").Text = "muster, schmidt";
+                    Click(tab, "ButtonSearch_Click");
+                    TreeNode dayNode = Find<TreeView>(tab, "treeViewSearchResult").Nodes.Cast<TreeNode>().Single();
+                    var found = dayNode.Nodes.Cast<TreeNode>().ToList();
+                    Assert.Equal(2, found.Count);
+                    TreeNode ldt3 = found.Single(n => n.Text.StartsWith("Z01"));
+                    Assert.Equal("Mustermann, Hans", ldt3.Nodes[0].Text);
+                    Assert.Equal("Ldt3 + PDF", ldt3.Nodes[2].Text);
+                    Assert.Contains(ldt3.Nodes[3].Nodes.Cast<TreeNode>(), n => n.Text == "K (5.9mmol/l) [korrigiert]");
+
+                    Find<TreeView>(tab, "treeViewArchiveFiles").Nodes[0].Checked = true;
+                    AnswerNextDialog(form, DialogResult.Yes);
+                    TordelorMessageBox.PreventShow = false;
+                    try { Click(tab, "ButtonArchiveGet_Click"); }
+                    finally { TordelorMessageBox.PreventShow = true; }
+                }
+
+                Assert.Equal(new[] { "LD012345.ldt", "Z01_777_1.ldt" }, Directory.GetFiles(temp.Combine("eingang")).Select(Path.GetFileName).OrderBy(n => n));
+            }
+        }
+    }
+}
