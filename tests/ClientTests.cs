@@ -35,7 +35,7 @@ namespace InfoBoxWebClient.Tests
             target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(target, new object[] { null, EventArgs.Empty });
 
         /// <summary>Answers the next modal dialog (a question) with the given result.</summary>
-        private static void AnswerNextDialog(Form owner, DialogResult answer)
+        internal static void AnswerNextDialog(Form owner, DialogResult answer)
         {
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>

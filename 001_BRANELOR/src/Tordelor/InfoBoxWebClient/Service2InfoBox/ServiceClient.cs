@@ -3,6 +3,7 @@ namespace Tordelor.InfoBoxWebClient.Service2InfoBox
     using System;
     using System.Collections.Generic;
     using System.ServiceModel;
+    using System.ServiceModel.Channels;
     using System.Xml;
 
     using BRANELOR.infoBox.WebClient.Service2infoBox;
@@ -12,7 +13,8 @@ namespace Tordelor.InfoBoxWebClient.Service2InfoBox
     /// <summary>
     /// Client of the lab's service (contract IService2) at the address of the endpoint
     /// "ServiceHTTPS" in the program's configuration. The binding is set here in code: Mono cannot
-    /// apply a wsHttpBinding configuration from the file.
+    /// apply a wsHttpBinding configuration from the file. HTTPS uses wsHttpBinding with transport
+    /// security.
     /// </summary>
     internal class ServiceClient : Service2Client
     {
@@ -31,9 +33,24 @@ namespace Tordelor.InfoBoxWebClient.Service2InfoBox
             return new List<string>(this.DoFunctionString(funktion.ToArray()) ?? new string[0]);
         }
 
-        private static WSHttpBinding CreateBinding(Uri address)
+        private static Binding CreateBinding(Uri address)
         {
-            var binding = new WSHttpBinding(address.Scheme == Uri.UriSchemeHttps ? SecurityMode.Transport : SecurityMode.None)
+            if (address.Scheme == Uri.UriSchemeHttp)
+            {
+                // Plain HTTP (the service on this machine) uses the binary message encoding: Mono's
+                // text encoding turns the line breaks inside the messages' strings into the
+                // platform's, which breaks their binary content.
+                var encoding = new BinaryMessageEncodingBindingElement();
+                encoding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
+                encoding.ReaderQuotas.MaxArrayLength = int.MaxValue;
+                return new CustomBinding(encoding, new HttpTransportBindingElement { MaxReceivedMessageSize = int.MaxValue, MaxBufferSize = int.MaxValue })
+                {
+                    SendTimeout = TimeSpan.FromMinutes(10),
+                    ReceiveTimeout = TimeSpan.FromMinutes(10)
+                };
+            }
+
+            var binding = new WSHttpBinding(SecurityMode.Transport)
             {
                 MaxReceivedMessageSize = int.MaxValue,
                 ReaderQuotas = XmlDictionaryReaderQuotas.Max,

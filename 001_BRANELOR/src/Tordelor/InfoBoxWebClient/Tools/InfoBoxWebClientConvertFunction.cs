@@ -151,7 +151,8 @@ namespace Tordelor.InfoBoxWebClient.Tools
 
                     if (!string.IsNullOrEmpty(newUserPassword))
                     {
-                        // benutzer ist unbekannt, passwort hat nicht gepasst
+                        // benutzer ist unbekannt, passwort hat nicht gepasst; der nächste Aufruf meldet sich neu an
+                        infoBoxCrypt = null;
                         return newUserPassword;
                     }
 
