@@ -133,6 +133,23 @@ namespace InfoBoxWebClient.Tests
         }
 
         [Fact]
+        public void IfLdtNoRefusesTheAbrufWhileLdtFilesWait()
+        {
+            using (var temp = new TempFolder())
+            using (var lab = new Lab(temp))
+            {
+                Ldt.WriteLdt3(Path.Combine(lab.Data, "12345", "Z01_12345_2.ldt"));
+                File.WriteAllText(temp.Combine("eingang", "Z01_12345_1.ldt"), "alt");
+                var client = lab.Client();
+                client.ClientConfig.CallIfLdtNo = true;
+                client.GetAllFiles(null, false);
+                Assert.Single(Directory.GetFiles(temp.Combine("eingang")));
+                Assert.True(File.Exists(Path.Combine(lab.Data, "12345", "Z01_12345_2.ldt")));
+                client.Logout();
+            }
+        }
+
+        [Fact]
         public void UpdateCheckFindsNewerSettingsAndFetchesTheUpdateIntoUpdatesTmp()
         {
             using (var temp = new TempFolder())

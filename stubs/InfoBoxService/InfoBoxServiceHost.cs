@@ -81,6 +81,7 @@ namespace InfoBoxService
                 using (var crypt = new InfoBoxCrypt(2048, 256, 256, session.AesKey))
                 {
                     var request = new InfoBoxContainer { TypeXmlString = crypt.DecryptAes(Funktion[0], false) };
+                    Console.WriteLine(DateTime.Now.ToString("T") + " " + request.Container + " " + session.Sender);
                     string answer = this.Answer(request, session, sessionId);
                     return answer == null ? new string[0] : crypt.EncryptAes(answer).ToArray();
                 }
@@ -95,6 +96,7 @@ namespace InfoBoxService
         private string[] Login(string message)
         {
             var request = new InfoBoxContainer { TypeXmlString = message };
+            Console.WriteLine(DateTime.Now.ToString("T") + " " + request.Container);
             if (request.Container != Container.KEY_GET)
             {
                 return new string[0];

@@ -1061,6 +1061,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
                 }
 
                 infoBoxCrypt = null;
+                this.ClientConfig.SessionId = 0;
                 return true;
             }
             catch (Exception ex)
