@@ -34,6 +34,9 @@ namespace InfoBoxWebClient.Tests
         private static void Click(object target, string handler) =>
             target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(target, new object[] { null, EventArgs.Empty });
 
+        /// <summary>The dialog <see cref="AnswerNextDialog"/> answered last.</summary>
+        internal static Form LastDialog;
+
         /// <summary>Answers the next modal dialog (a question) with the given result.</summary>
         internal static void AnswerNextDialog(Form owner, DialogResult answer)
         {
@@ -44,6 +47,7 @@ namespace InfoBoxWebClient.Tests
                 if (dialog != null)
                 {
                     timer.Stop();
+                    LastDialog = dialog;
                     dialog.DialogResult = answer;
                 }
             };
@@ -161,6 +165,7 @@ namespace InfoBoxWebClient.Tests
                 Directory.CreateDirectory(day);
                 Ldt.WriteLdt3(Path.Combine(day, "Z01_777_1.20261213101500_00.ldt"), "Mustermann");
                 Ldt.WriteLdt2(Path.Combine(day, "LD012345.ldt"));
+                File.WriteAllBytes(Path.Combine(day, "befund.pdf"), Ldt.Pdf);
 
                 using (var form = new Form())
                 {
@@ -184,14 +189,25 @@ namespace InfoBoxWebClient.Tests
                     Assert.Equal("Ldt3 + PDF", ldt3.Nodes[2].Text);
                     Assert.Contains(ldt3.Nodes[3].Nodes.Cast<TreeNode>(), n => n.Text == "K (5.9mmol/l) [korrigiert]");
 
-                    Find<TreeView>(tab, "treeViewArchiveFiles").Nodes[0].Checked = true;
+                    // Double-click on a file opens the PDF viewer or the report list.
+                    TreeView archive = Find<TreeView>(tab, "treeViewArchiveFiles");
+                    foreach (string file in new[] { "befund.pdf", "LD012345.ldt" })
+                    {
+                        TreeNode node = archive.Nodes.Find(file, true).Single();
+                        AnswerNextDialog(form, DialogResult.Cancel);
+                        tab.GetType().GetMethod("TreeViewArchiveFiles_NodeMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Invoke(tab, new object[] { archive, new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) });
+                        Assert.Equal(file.EndsWith(".pdf") ? "PdfBox" : "FileListViewerBox", LastDialog.GetType().Name);
+                    }
+
+                    archive.Nodes[0].Checked = true;
                     AnswerNextDialog(form, DialogResult.Yes);
                     TordelorMessageBox.PreventShow = false;
                     try { Click(tab, "ButtonArchiveGet_Click"); }
                     finally { TordelorMessageBox.PreventShow = true; }
                 }
 
-                Assert.Equal(new[] { "LD012345.ldt", "Z01_777_1.ldt" }, Directory.GetFiles(temp.Combine("eingang")).Select(Path.GetFileName).OrderBy(n => n));
+                Assert.Equal(new[] { "LD012345.ldt", "Z01_777_1.ldt", "befund.pdf" }, Directory.GetFiles(temp.Combine("eingang")).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
             }
         }
     }
