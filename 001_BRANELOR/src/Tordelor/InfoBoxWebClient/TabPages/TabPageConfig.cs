@@ -201,10 +201,13 @@ namespace Tordelor.InfoBoxWebClient.TabPages {
 			}
 		}
 
+		/// <summary>
+		/// Not modal: saving the proxy settings restarts the application, which closes every window,
+		/// and Mono disables the main window's controls while a modal dialog is open, so closing would
+		/// be refused as if a service request were running.
+		/// </summary>
 		private void ButtonProxy_Click(object sender, EventArgs e) {
-			using (ProxySetting proxySetting = new ProxySetting(this.ClientConfig)) {
-				proxySetting.ShowDialog(this);
-			}
+			new ProxySetting(this.ClientConfig).Show(this.ParentForm);
 		}
 
 		#region Component Designer generated code
