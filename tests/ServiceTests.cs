@@ -163,6 +163,7 @@ namespace InfoBoxWebClient.Tests
                 File.WriteAllText(Path.Combine(update, "licenses", "log4net_license"), "Apache-2.0");
                 string tmp = Path.Combine(new AssemblyInfo().Directory, "updates", "tmp");
 
+                var client = lab.Client();
                 using (var form = new Form())
                 {
                     form.Show();
@@ -170,11 +171,12 @@ namespace InfoBoxWebClient.Tests
                     TordelorMessageBox.PreventShow = false;
                     try
                     {
-                        Assert.True(lab.Client().CheckForUpdate(true, null));
+                        Assert.True(client.CheckForUpdate(true, null));
                     }
                     finally
                     {
                         TordelorMessageBox.PreventShow = true;
+                        client.Logout();
                     }
                 }
 

@@ -4,6 +4,7 @@ namespace Tordelor.InfoBoxWebClient.Service2InfoBox
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.ServiceModel.Channels;
+    using System.Threading;
     using System.Xml;
 
     using BRANELOR.infoBox.WebClient.Service2infoBox;
@@ -28,9 +29,22 @@ namespace Tordelor.InfoBoxWebClient.Service2InfoBox
         {
         }
 
+        /// <summary>
+        /// Called from the window's thread: the call runs without its synchronization context, as
+        /// Mono's HTTP channel would otherwise wait for that blocked thread to finish the request.
+        /// </summary>
         public List<string> DoFunctionString(List<string> funktion)
         {
-            return new List<string>(this.DoFunctionString(funktion.ToArray()) ?? new string[0]);
+            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                return new List<string>(this.DoFunctionString(funktion.ToArray()) ?? new string[0]);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
         }
 
         private static Binding CreateBinding(Uri address)
