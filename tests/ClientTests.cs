@@ -38,7 +38,7 @@ namespace InfoBoxWebClient.Tests
         internal static Form LastDialog;
 
         /// <summary>Answers the next modal dialog (a question) with the given result.</summary>
-        internal static void AnswerNextDialog(Form owner, DialogResult answer)
+        internal static void AnswerNextDialog(Form owner, DialogResult answer, string input = null)
         {
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
@@ -48,6 +48,8 @@ namespace InfoBoxWebClient.Tests
                 {
                     timer.Stop();
                     LastDialog = dialog;
+                    if (input != null)
+                        dialog.Controls.OfType<TextBox>().Single().Text = input;
                     dialog.DialogResult = answer;
                 }
             };

@@ -55,8 +55,11 @@ namespace InfoBoxWebClient.Tests
         internal InfoBoxWebClientConvertFunction Client(string password = "geheim")
         {
             var config = new InfoBoxWebClientConfig(clientConfigPath);
-            var overrides = new Dictionary<string, string> { { "PASSWORT", password } };
-            config.LoadCommandlineConfig(ref overrides);
+            if (password != null)
+            {
+                var overrides = new Dictionary<string, string> { { "PASSWORT", password } };
+                config.LoadCommandlineConfig(ref overrides);
+            }
             return new InfoBoxWebClientConvertFunction(config.ParamBitRateRsa, config.ParamBitRateAes, config.ParamBitRateSha) { ClientConfig = config };
         }
 
@@ -128,6 +131,28 @@ namespace InfoBoxWebClient.Tests
                 client.GetAllFiles(null, false);
                 Assert.Empty(Directory.GetFiles(temp.Combine("eingang")));
                 Assert.True(File.Exists(Path.Combine(lab.Data, "12345", "Z01_12345_1.ldt")));
+                client.Logout();
+            }
+        }
+
+        [Fact]
+        public void WithoutStoredPasswordTheAbrufAsksForItAndStopsWhenCancelled()
+        {
+            using (var temp = new TempFolder())
+            using (var lab = new Lab(temp))
+            using (var form = new Form())
+            {
+                Ldt.WriteLdt3(Path.Combine(lab.Data, "12345", "Z01_12345_1.ldt"));
+                form.Show();
+                var client = lab.Client(null);
+
+                ClientTests.AnswerNextDialog(form, DialogResult.Cancel);
+                client.GetAllFiles(null, false);
+                Assert.Empty(Directory.GetFiles(temp.Combine("eingang")));
+
+                ClientTests.AnswerNextDialog(form, DialogResult.OK, "geheim");
+                client.GetAllFiles(null, false);
+                Assert.Single(Directory.GetFiles(temp.Combine("eingang")));
                 client.Logout();
             }
         }
