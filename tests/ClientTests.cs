@@ -112,7 +112,7 @@ namespace InfoBoxWebClient.Tests
                 File.SetLastWriteTime(old, longAgo);
                 File.SetLastAccessTime(old, longAgo);
 
-                var overrides = new Dictionary<string, string> { { "EINSENDER", "999" } };
+                var overrides = new Dictionary<string, string> { { "EINSENDER", "999" }, { "PROXY", "True" }, { "REMOTEMAINTENANCE", "fernwartung" } };
                 using (var form = new MainForm(false, false, false, false, false, overrides))
                 {
                     form.Show();
@@ -121,6 +121,16 @@ namespace InfoBoxWebClient.Tests
                     Assert.Equal("999", Find<TextBox>(form, "textBoxEinsender").Text);
                     Assert.False(Find<TableLayoutPanel>(form, "tableLayoutPanelSettings").Enabled);
                     Assert.False(Find<Button>(form, "buttonSave").Enabled);
+                    Assert.False(Find<Button>(form, "buttonProxy").Enabled);
+
+                    // Every button of the Konfiguration tab lies inside the visible area of each of its parents.
+                    Find<TabControl>(form, "tabControl").SelectedIndex = 1;
+                    Application.DoEvents();
+                    Control buttons = Find<Button>(form, "buttonProxy").Parent;
+                    Assert.Equal(6, buttons.Controls.Cast<Control>().Count(b => b.Visible));
+                    foreach (Control button in buttons.Controls)
+                        for (Control parent = button.Parent; parent != null; parent = parent.Parent)
+                            Assert.True(parent.RectangleToScreen(parent.ClientRectangle).Contains(button.RectangleToScreen(button.ClientRectangle)), button.Name + " outside " + parent.Name);
                     Assert.Contains("Labor Beispiel", Find<RichTextBox>(form, "richTextBoxLabData").Text);
                 }
 

@@ -128,7 +128,12 @@ namespace InfoBoxWebClient.Tests
             {
                 Ldt.WriteLdt3(Path.Combine(lab.Data, "12345", "Z01_12345_1.ldt"));
                 var client = lab.Client("falsch");
-                client.GetAllFiles(null, false);
+                // What the user is shown: every message box is logged as "Dialog Message: ...".
+                var shown = new log4net.Appender.MemoryAppender();
+                log4net.Config.BasicConfigurator.Configure(shown);
+                try { client.GetAllFiles(null, false); }
+                finally { ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository()).Root.RemoveAppender(shown); }
+                Assert.Equal(new[] { "Dialog Message: Einsender oder Passwort unbekannt!" }, shown.GetEvents().Where(e => e.Level >= log4net.Core.Level.Error).Select(e => e.RenderedMessage));
                 Assert.Empty(Directory.GetFiles(temp.Combine("eingang")));
                 Assert.True(File.Exists(Path.Combine(lab.Data, "12345", "Z01_12345_1.ldt")));
                 client.Logout();

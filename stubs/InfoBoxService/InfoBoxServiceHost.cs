@@ -115,24 +115,26 @@ namespace InfoBoxService
                     && crypt.VerifyData(parts[0] + senderData, request.GetValue("SIGN"))
                     && File.Exists(passwordFile) && File.ReadAllText(passwordFile).Trim() == parts[2];
 
-                if (known)
+                // The client takes the key pair before it looks at USER, so a refusal carries one
+                // too, but no session.
+                using (var sessionCrypt = new InfoBoxCrypt(2048, aesBits, 256))
                 {
-                    long sessionId;
-                    lock (this.random)
+                    if (known)
                     {
-                        sessionId = ((long)this.random.Next(1, int.MaxValue) << 16) + this.random.Next(1, 65536);
-                    }
-                    using (var sessionCrypt = new InfoBoxCrypt(2048, aesBits, 256))
-                    {
+                        long sessionId;
+                        lock (this.random)
+                        {
+                            sessionId = ((long)this.random.Next(1, int.MaxValue) << 16) + this.random.Next(1, 65536);
+                        }
                         this.sessions[sessionId] = new Session { Sender = parts[1], AesKey = sessionCrypt.AesKey };
                         answer.FieldEditAdd("SID", sessionId);
-                        answer.FieldEditAdd("AES_KEY", sessionCrypt.AesKey[0]);
-                        answer.FieldEditAdd("AES_IV", sessionCrypt.AesKey[1]);
                     }
-                }
-                else
-                {
-                    answer.FieldEditAdd("USER", "Einsender oder Passwort unbekannt!");
+                    else
+                    {
+                        answer.FieldEditAdd("USER", "Einsender oder Passwort unbekannt!");
+                    }
+                    answer.FieldEditAdd("AES_KEY", sessionCrypt.AesKey[0]);
+                    answer.FieldEditAdd("AES_IV", sessionCrypt.AesKey[1]);
                 }
 
                 // The answer is encrypted with the client's public key, in the blocks DecryptRsa reads.

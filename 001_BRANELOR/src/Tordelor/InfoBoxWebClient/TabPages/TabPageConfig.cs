@@ -114,6 +114,7 @@ namespace Tordelor.InfoBoxWebClient.TabPages {
 			// Command-line overrides lock the settings: they are shown, but cannot be changed or saved.
 			this.tableLayoutPanelSettings.Enabled = !config.LockConfig;
 			this.buttonSave.Enabled = !config.LockConfig;
+			this.buttonProxy.Enabled = !config.LockConfig;
 			this.buttonProxy.Visible = config.ParamShowProxy;
 			this.buttonRemoteMaintenance.Visible = !string.IsNullOrEmpty(config.ParamRemoteMaintenance);
 			this.CheckPaths();
@@ -236,8 +237,8 @@ namespace Tordelor.InfoBoxWebClient.TabPages {
 			Color background = Color.FromArgb(219, 229, 244);
 			this.tableLayoutPanelConfig = new TableLayoutPanel { Dock = DockStyle.Fill, BackColor = background, ColumnCount = 2, RowCount = 3, Name = "tableLayoutPanelConfig" };
 			this.tableLayoutPanelSettings = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 17, AutoScroll = true, Name = "tableLayoutPanelSettings" };
-			this.tableLayoutPanelButtons = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 1, Name = "tableLayoutPanelButtons" };
-			this.flowLayoutPanelButtons = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.RightToLeft, Name = "flowLayoutPanelButtons" };
+			this.tableLayoutPanelButtons = new TableLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, ColumnCount = 2, RowCount = 1, Name = "tableLayoutPanelButtons" };
+			this.flowLayoutPanelButtons = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, FlowDirection = FlowDirection.RightToLeft, Name = "flowLayoutPanelButtons" };
 			this.pictureBoxLogo = new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.CenterImage, Name = "pictureBoxLogo" };
 			this.pictureBoxTordelorLogo = new PictureBox { Dock = DockStyle.Fill, MaximumSize = new Size(100, 32), SizeMode = PictureBoxSizeMode.Zoom, Name = "pictureBoxTordelorLogo" };
 			this.labelSpacer = new Label { Dock = DockStyle.Fill, BackColor = Color.LightSteelBlue, Name = "labelSpacer" };
@@ -287,7 +288,7 @@ namespace Tordelor.InfoBoxWebClient.TabPages {
 			this.tableLayoutPanelConfig.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 200F));
 			this.tableLayoutPanelConfig.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
 			this.tableLayoutPanelConfig.RowStyles.Add(new RowStyle(SizeType.Absolute, 1F));
-			this.tableLayoutPanelConfig.RowStyles.Add(new RowStyle(SizeType.Absolute, 44F));
+			this.tableLayoutPanelConfig.RowStyles.Add(new RowStyle(SizeType.AutoSize));
 			this.tableLayoutPanelConfig.Controls.Add(this.tableLayoutPanelSettings, 0, 0);
 			this.tableLayoutPanelConfig.Controls.Add(this.pictureBoxLogo, 1, 0);
 			this.tableLayoutPanelConfig.Controls.Add(this.labelSpacer, 0, 1);
