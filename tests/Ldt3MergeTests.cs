@@ -65,6 +65,33 @@ namespace InfoBoxWebClient.Tests
             }
         }
 
+        [Theory]
+        [InlineData("")]
+        [InlineData("gesamt.ldt")]
+        public void EveryMergeInOneSessionWritesItsOwnTargetFile(string zieldatei)
+        {
+            using (var temp = new TempFolder())
+            {
+                Directory.CreateDirectory("quelle");
+                Directory.CreateDirectory("ziel");
+                WriteLdt3("quelle/erste.ldt", "LAB001", "Erster", DateTime.Now.AddMinutes(-1));
+                using (var form = new Form1())
+                {
+                    typeof(Form1).GetField("Zieldateiname", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, zieldatei);
+                    form.Show();
+                    Invoke(form, "Button1_Click");
+                    WriteLdt3("quelle/zweite.ldt", "LAB001", "Zweiter", DateTime.Now);
+                    Invoke(form, "Button1_Click");
+                    Assert.True(Control<Label>(form, "lblfertig").Visible);
+                }
+
+                string[] lines = File.ReadAllLines(temp.Combine("ziel", zieldatei == "" ? "zweite.ldt" : zieldatei), Ldt.Latin9);
+                Assert.Contains(Ldt.Rec("3101", "Zweiter"), lines);
+                Assert.DoesNotContain(Ldt.Rec("3101", "Erster"), lines);
+                Assert.Empty(Directory.GetFiles("quelle"));
+            }
+        }
+
         [Fact]
         public void HeaderEndsAtTheFirstDataBlockAndEachBlockAtItsEndMarker()
         {

@@ -91,6 +91,7 @@ namespace LDT3merge
             // With 3 files Maximum is 7. A file whose write throws skips its step, so Value stays
             // below Maximum and "fertig!" is not shown.
             ProgressBar1.Maximum = System.IO.Directory.GetFiles(Quellpfad, "*.ldt").Count() + 4;
+            ProgressBar1.Value = 0;
 
             string[] lastFile = System.IO.Directory.GetFiles(Quellpfad, "*.ldt");
             // First() needs at least one .ldt file. LDTbeginn enables the merge button only when
@@ -110,18 +111,19 @@ namespace LDT3merge
                 Header = HeaderFile;
             }
 
+            string zielDateiPfad;
             if (Zieldateiname == "")
             {
                 // Zielpfad is joined by plain concatenation, so it must end with a path separator.
-                Zieldateiname = Zielpfad + System.IO.Path.GetFileNameWithoutExtension(lastModime) + ".ldt";
+                zielDateiPfad = Zielpfad + System.IO.Path.GetFileNameWithoutExtension(lastModime) + ".ldt";
                 // Code page 28605 is ISO-8859-15. Passing false overwrites an existing target file
                 // instead of appending.
-                Zieldatei = My.MyProject.Computer.FileSystem.OpenTextFileWriter(Zieldateiname, false, Encoding.GetEncoding(28605));
+                Zieldatei = My.MyProject.Computer.FileSystem.OpenTextFileWriter(zielDateiPfad, false, Encoding.GetEncoding(28605));
             }
             else
             {
-                Zieldateiname = Zielpfad + Zieldateiname;
-                Zieldatei = My.MyProject.Computer.FileSystem.OpenTextFileWriter(Zieldateiname, false, Encoding.GetEncoding(28605));
+                zielDateiPfad = Zielpfad + Zieldateiname;
+                Zieldatei = My.MyProject.Computer.FileSystem.OpenTextFileWriter(zielDateiPfad, false, Encoding.GetEncoding(28605));
             }
 
             string[] kopfdaten = System.IO.File.ReadAllLines(Header, Encoding.GetEncoding(28605));
@@ -181,10 +183,10 @@ namespace LDT3merge
             Zieldatei.Close();
             ProgressBar1.Value += 1;
 
-            string sha1code = Compute.CreateSHA1(Zielpfad + System.IO.Path.GetFileName(Zieldateiname));
+            string sha1code = Compute.CreateSHA1(Zielpfad + System.IO.Path.GetFileName(zielDateiPfad));
             ProgressBar1.Value += 1;
 
-            Zieldatei = My.MyProject.Computer.FileSystem.OpenTextFileWriter(Zielpfad + System.IO.Path.GetFileName(Zieldateiname), true, Encoding.GetEncoding(28605));
+            Zieldatei = My.MyProject.Computer.FileSystem.OpenTextFileWriter(Zielpfad + System.IO.Path.GetFileName(zielDateiPfad), true, Encoding.GetEncoding(28605));
             // These two records are appended after the hash was taken, so they are not part of it.
             Zieldatei.Write("0499300" + sha1code + "\r\n" + "01380018221" + "\r\n");
             Zieldatei.Close();
