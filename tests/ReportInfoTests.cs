@@ -126,5 +126,40 @@ namespace InfoBoxWebClient.Tests
                 }
             }
         }
+
+        [Fact]
+        public void FileViewerSearchSelectsEachHitInTurn()
+        {
+            using (var temp = new TempFolder())
+            {
+                TordelorMessageBox.PreventShow = true;
+                string path = temp.Combine("befund.txt");
+                File.WriteAllText(path, "Befund: Natrium 140\nKalium im Befund 5.9\nEnde des befundes\n");
+                using (var box = new FileViewerBox(path))
+                {
+                    box.Show();
+                    Application.DoEvents();
+                    T Find<T>(string name) where T : Control => (T)box.Controls.Find(name, true).Single();
+                    var content = Find<RichTextBox>("richTextBoxContent");
+                    (int, int) Step(string button)
+                    {
+                        Find<Button>(button).PerformClick();
+                        return (content.SelectionStart, content.SelectionLength);
+                    }
+
+                    Find<TextBox>("textBoxSearch").Text = "befund";
+                    Assert.Equal((0, 6), Step("buttonSearch"));
+                    Assert.Equal((30, 6), Step("buttonSearchNext"));
+                    Assert.Equal((50, 6), Step("buttonSearchNext"));
+                    Assert.Equal((0, 6), Step("buttonSearchNext"));
+                    Assert.Equal((50, 6), Step("buttonSearchPrev"));
+
+                    // A word whose only hit is the file's first one.
+                    Find<TextBox>("textBoxSearch").Text = "befund:";
+                    Assert.Equal((0, 7), Step("buttonSearch"));
+                    Assert.Equal((0, 7), Step("buttonSearchNext"));
+                }
+            }
+        }
     }
 }

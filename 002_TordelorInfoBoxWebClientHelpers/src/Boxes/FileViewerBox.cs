@@ -132,14 +132,15 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 		    		int i = 0;
 		    		this.currentSearchString = textBoxSearch.Text;
 		    		
-		    		// Find selects each hit so SelectionBackColor paints it. The next search
-		    		// starts right after that hit, so overlapping hits are not counted: "aa" in
-		    		// "aaa" gives only position 0.
-		    		while (i < end)
+		    		// Each hit is selected so SelectionBackColor paints it (Mono's Find does not
+		    		// select). The next search starts right after that hit, so overlapping hits
+		    		// are not counted: "aa" in "aaa" gives only position 0.
+		    		while (i <= end)
 					{
 					    i = this.richTextBoxContent.Find(textBoxSearch.Text, i, this.richTextBoxContent.TextLength,
 					    		RichTextBoxFinds.None);
 					    indices.Add(i);
+					    this.richTextBoxContent.Select(i, textBoxSearch.Text.Length);
 					    this.richTextBoxContent.SelectionBackColor = Color.Yellow;
 					    i = this.richTextBoxContent.Text.IndexOf(textBoxSearch.Text, i, StringComparison.CurrentCultureIgnoreCase) + textBoxSearch.Text.Length;
 					}
@@ -147,6 +148,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 		    		this.currentIndex = 0;
 			    	this.richTextBoxContent.Find(textBoxSearch.Text, indices[this.currentIndex], this.richTextBoxContent.TextLength,
 					    		RichTextBoxFinds.None);
+			    	this.richTextBoxContent.Select(indices[this.currentIndex], textBoxSearch.Text.Length);
 			    	// Select moves focus to the content box so the current hit's selection is
 			    	// visible.
 			    	this.richTextBoxContent.Select();
@@ -173,6 +175,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 		        	
 		        	this.richTextBoxContent.Find(textBoxSearch.Text, indices[this.currentIndex], this.richTextBoxContent.TextLength,
 				    		RichTextBoxFinds.None);
+		        	this.richTextBoxContent.Select(indices[this.currentIndex], textBoxSearch.Text.Length);
 			    	this.richTextBoxContent.Select();
 			    }
         	}
@@ -197,6 +200,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 		        	
 			    	this.richTextBoxContent.Find(textBoxSearch.Text, indices[this.currentIndex], this.richTextBoxContent.TextLength,
 				    		RichTextBoxFinds.None);
+			    	this.richTextBoxContent.Select(indices[this.currentIndex], textBoxSearch.Text.Length);
 			    	this.richTextBoxContent.Select();
 			    }
         	}
@@ -347,6 +351,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
         	this.tableLayoutPanel.SetColumnSpan(this.richTextBoxContent, 3);
         	this.richTextBoxContent.Dock = DockStyle.Fill;
         	this.richTextBoxContent.Font = new Font("Courier New", 9.75F, FontStyle.Regular, GraphicsUnit.Point, 0);
+        	this.richTextBoxContent.HideSelection = false;
         	this.richTextBoxContent.Location = new Point(3, 64);
         	this.richTextBoxContent.Name = "richTextBoxContent";
         	this.richTextBoxContent.ReadOnly = true;
