@@ -237,8 +237,8 @@ namespace Tordelor.InfoBoxWebClient.TabPages {
 			Color background = Color.FromArgb(219, 229, 244);
 			this.tableLayoutPanelConfig = new TableLayoutPanel { Dock = DockStyle.Fill, BackColor = background, ColumnCount = 2, RowCount = 3, Name = "tableLayoutPanelConfig" };
 			this.tableLayoutPanelSettings = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 17, AutoScroll = true, Name = "tableLayoutPanelSettings" };
-			this.tableLayoutPanelButtons = new TableLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, ColumnCount = 2, RowCount = 1, Name = "tableLayoutPanelButtons" };
-			this.flowLayoutPanelButtons = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, FlowDirection = FlowDirection.RightToLeft, Name = "flowLayoutPanelButtons" };
+			this.tableLayoutPanelButtons = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 1, Name = "tableLayoutPanelButtons" };
+			this.flowLayoutPanelButtons = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.RightToLeft, Name = "flowLayoutPanelButtons" };
 			this.pictureBoxLogo = new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.CenterImage, Name = "pictureBoxLogo" };
 			this.pictureBoxTordelorLogo = new PictureBox { Dock = DockStyle.Fill, MaximumSize = new Size(100, 32), SizeMode = PictureBoxSizeMode.Zoom, Name = "pictureBoxTordelorLogo" };
 			this.labelSpacer = new Label { Dock = DockStyle.Fill, BackColor = Color.LightSteelBlue, Name = "labelSpacer" };
