@@ -123,8 +123,27 @@ namespace InfoBoxWebClient.Tests
                     files.SelectedIndex = 0;
                     Assert.Contains("Müller", ((RichTextBox)box.Controls.Find("richTextBoxInfo", true).Single()).Text);
                     Assert.False(box.Controls.Find("showPdf", true).Single().Enabled);
+
+                    // The file's first record is a hit at offset 0; the closing record is the other.
+                    int last = box.Controls.Find("richTextBoxContent", true).Single().Text.LastIndexOf("0138000822");
+                    box.Controls.Find("textBoxSearch", true).Single().Text = "0138000822";
+                    Assert.Equal((0, 10), SearchStep(box, "buttonSearch"));
+                    Assert.Equal((last, 10), SearchStep(box, "buttonSearchNext"));
+                    Assert.Equal((0, 10), SearchStep(box, "buttonSearchNext"));
+                    Assert.Equal((last, 10), SearchStep(box, "buttonSearchPrev"));
+                    box.Controls.Find("textBoxSearch", true).Single().Text = "01380008220";
+                    Assert.Equal((0, 11), SearchStep(box, "buttonSearch"));
+                    Assert.Equal((0, 11), SearchStep(box, "buttonSearchNext"));
                 }
             }
+        }
+
+        /// <summary>Clicks a viewer's search button and returns the content's selection.</summary>
+        private static (int, int) SearchStep(Form box, string button)
+        {
+            ((Button)box.Controls.Find(button, true).Single()).PerformClick();
+            var content = (RichTextBox)box.Controls.Find("richTextBoxContent", true).Single();
+            return (content.SelectionStart, content.SelectionLength);
         }
 
         [Fact]
@@ -139,15 +158,9 @@ namespace InfoBoxWebClient.Tests
                 {
                     box.Show();
                     Application.DoEvents();
-                    T Find<T>(string name) where T : Control => (T)box.Controls.Find(name, true).Single();
-                    var content = Find<RichTextBox>("richTextBoxContent");
-                    (int, int) Step(string button)
-                    {
-                        Find<Button>(button).PerformClick();
-                        return (content.SelectionStart, content.SelectionLength);
-                    }
+                    (int, int) Step(string button) => SearchStep(box, button);
 
-                    Find<TextBox>("textBoxSearch").Text = "befund";
+                    box.Controls.Find("textBoxSearch", true).Single().Text = "befund";
                     Assert.Equal((0, 6), Step("buttonSearch"));
                     Assert.Equal((30, 6), Step("buttonSearchNext"));
                     Assert.Equal((50, 6), Step("buttonSearchNext"));
@@ -155,7 +168,7 @@ namespace InfoBoxWebClient.Tests
                     Assert.Equal((50, 6), Step("buttonSearchPrev"));
 
                     // A word whose only hit is the file's first one.
-                    Find<TextBox>("textBoxSearch").Text = "befund:";
+                    box.Controls.Find("textBoxSearch", true).Single().Text = "befund:";
                     Assert.Equal((0, 7), Step("buttonSearch"));
                     Assert.Equal((0, 7), Step("buttonSearchNext"));
                 }

@@ -661,13 +661,14 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                     // stops once start has passed it. For "abcabc" and "bc": the last hit is at 4.
                     // Starting at 0, the first pass finds 1 and moves start to 1 + 2 = 3. The
                     // second pass finds 4 and moves start to 6. The result is indices = [1, 4].
-                    while (start < occurrencesTotal)
+                    while (start <= occurrencesTotal)
                     {
                         // With RichTextBoxFinds.None the match is case-insensitive, like the
-                        // IndexOf calls. Find also selects the hit, which is what
-                        // SelectionBackColor colours.
+                        // IndexOf calls. The hit is selected, as Mono's Find does not, so that
+                        // SelectionBackColor colours it.
                         start = richTextBoxContent.Find(textBoxSearch.Text, start, richTextBoxContent.TextLength, RichTextBoxFinds.None);
                         indices.Add(start);
+                        richTextBoxContent.Select(start, textBoxSearch.Text.Length);
 
                         // Mark the keyword.
                         richTextBoxContent.SelectionBackColor = Color.Yellow;
@@ -679,6 +680,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                     currentIndex = 0;
                     // Goto the first hit and set caret to it.
                     richTextBoxContent.Find(textBoxSearch.Text, indices[currentIndex], richTextBoxContent.TextLength, RichTextBoxFinds.None);
+                    richTextBoxContent.Select(indices[currentIndex], textBoxSearch.Text.Length);
 
                     richTextBoxContent.Select();
                 }
@@ -707,6 +709,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                     }
 
                     richTextBoxContent.Find(textBoxSearch.Text, indices[currentIndex], richTextBoxContent.TextLength, RichTextBoxFinds.None);
+                    richTextBoxContent.Select(indices[currentIndex], textBoxSearch.Text.Length);
                     richTextBoxContent.Select();
                 }
             }
@@ -734,6 +737,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                     }
 
                     richTextBoxContent.Find(textBoxSearch.Text, indices[currentIndex], richTextBoxContent.TextLength, RichTextBoxFinds.None);
+                    richTextBoxContent.Select(indices[currentIndex], textBoxSearch.Text.Length);
                     richTextBoxContent.Select();
                 }
             }
