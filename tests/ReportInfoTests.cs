@@ -158,19 +158,17 @@ namespace InfoBoxWebClient.Tests
                 {
                     box.Show();
                     Application.DoEvents();
-                    (int, int) Step(string button) => SearchStep(box, button);
-
                     box.Controls.Find("textBoxSearch", true).Single().Text = "befund";
-                    Assert.Equal((0, 6), Step("buttonSearch"));
-                    Assert.Equal((30, 6), Step("buttonSearchNext"));
-                    Assert.Equal((50, 6), Step("buttonSearchNext"));
-                    Assert.Equal((0, 6), Step("buttonSearchNext"));
-                    Assert.Equal((50, 6), Step("buttonSearchPrev"));
+                    Assert.Equal((0, 6), SearchStep(box, "buttonSearch"));
+                    Assert.Equal((30, 6), SearchStep(box, "buttonSearchNext"));
+                    Assert.Equal((50, 6), SearchStep(box, "buttonSearchNext"));
+                    Assert.Equal((0, 6), SearchStep(box, "buttonSearchNext"));
+                    Assert.Equal((50, 6), SearchStep(box, "buttonSearchPrev"));
 
                     // A word whose only hit is the file's first one.
                     box.Controls.Find("textBoxSearch", true).Single().Text = "befund:";
-                    Assert.Equal((0, 7), Step("buttonSearch"));
-                    Assert.Equal((0, 7), Step("buttonSearchNext"));
+                    Assert.Equal((0, 7), SearchStep(box, "buttonSearch"));
+                    Assert.Equal((0, 7), SearchStep(box, "buttonSearchNext"));
                 }
             }
         }
