@@ -85,5 +85,19 @@ namespace InfoBoxWebClient.Tests
                 Assert.True(File.Exists(temp.Combine("updates", "tmp", "InfoBoxWebClient.exe.config")));
             }
         }
+
+        [Fact]
+        public void FailureBeforeTheTriggerFileIsKnownStillRestartsClient()
+        {
+            using (var temp = new TempFolder())
+            {
+                Layout(temp, ShippedConfig, ShippedConfig);
+                // An unknown culture in the updater's own settings fails the culture setup.
+                string updaterConfig = temp.Combine("updates", "InfoBoxWebClientUpdater.exe.config");
+                File.WriteAllText(updaterConfig, File.ReadAllText(updaterConfig).Replace("</configSections>", "</configSections><appSettings><add key=\"culture\" value=\"xx-Unbekannt\" /></appSettings>"));
+
+                RunUpdater(temp);
+            }
+        }
     }
 }

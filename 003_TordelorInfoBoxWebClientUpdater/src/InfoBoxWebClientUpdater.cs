@@ -65,11 +65,12 @@ namespace Tordelor.InfoBoxWebClientUpdater
                     {
                         // The match is exact and case sensitive on the process name without
                         // extension. Files in use by a running client would make the later copy
-                        // fail.
+                        // fail, so the updater waits until the killed client has ended.
                         if (process.ProcessName.Equals("InfoBoxWebClient"))
                         {
                             ClientToolbox.Logger.Warn($"Laufende Galdera infoBox-webClient-Instanz mit der PID {process.Id} wird beendet.");
                             process.Kill();
+                            process.WaitForExit();
                         }
                     }
                     catch (Exception ex)
@@ -183,9 +184,10 @@ namespace Tordelor.InfoBoxWebClientUpdater
             catch (Exception ex)
             {
                 // The trigger is deleted here as well, so a failed update is not retried
-                // automatically. If the failure came before the trigger file was assigned, this
-                // access itself throws.
+                // automatically. If the failure came before the trigger file was assigned, it is
+                // looked up here.
                 ClientToolbox.Logger.Fatal(ex.Message, ex);
+                filePathDoUpdate = filePathDoUpdate ?? DataBox.FilesOfUpdater[0];
                 if (File.Exists(filePathDoUpdate.FullName))
                 {
                     ClientToolbox.Logger.Info("Lösche Datei do.update...");

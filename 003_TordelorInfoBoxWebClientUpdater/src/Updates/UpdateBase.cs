@@ -13,7 +13,7 @@ namespace Tordelor.InfoBoxWebClientUpdater.Updates
         /// <summary>
         /// Der Namen der Klasse, welche die Basisklasse benutzt.
         /// </summary>
-        protected string ClassName = MethodBase.GetCurrentMethod().DeclaringType.Name;
+        protected string ClassName => GetType().Name;
 
         /// <summary>
         /// Neue Version für die Konfiguration

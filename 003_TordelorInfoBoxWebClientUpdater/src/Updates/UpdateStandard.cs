@@ -418,8 +418,8 @@ namespace Tordelor.InfoBoxWebClientUpdater.Updates
                     {
                         localConfig.SetConfigValue("LaborInfoSecure", "Update", string.Empty, false);
                     }
-                    // When the signature was copied but P_K is equal, this else path clears the
-                    // Update marker the signature step had just set.
+                    // When the signature was copied but P_K is equal, the Update marker the
+                    // signature step has just set stays.
                     logger.Info($@"LaborInfoSecure: {Shorten(oValK)} <--> {Shorten(nValK)}");
                     if (oValK != nValK && nUpd)
                     {
@@ -427,7 +427,7 @@ namespace Tordelor.InfoBoxWebClientUpdater.Updates
                         localConfig.SetConfigValue("LaborInfoSecure", "P_K", nValK);
                         localConfig.SetConfigValue("LaborInfoSecure", "Update", nUpd.ToString());
                     }
-                    else
+                    else if (oValS == nValS)
                     {
                         localConfig.SetConfigValue("LaborInfoSecure", "Update", string.Empty, false);
                     }
@@ -470,7 +470,7 @@ namespace Tordelor.InfoBoxWebClientUpdater.Updates
                         logger.Info($"Aktualisiere LaborInfoSecure P_K...{updateConfig.GetConfigValue("LaborInfoSecure", "P_K")}");
                         localConfig.SetConfigValue("LaborInfoSecure", "P_K", updateConfig.GetConfigValue("LaborInfoSecure", "P_K"));
                     }
-                    else
+                    else if (oVal == nVal)
                     {
                         localConfig.SetConfigValue("LaborInfo", "Update", string.Empty, false);
                     }
