@@ -88,8 +88,8 @@ namespace LDT3merge
             btnMerge.Enabled = false;
             int ldtcount = 0;
             // One step for the header, one per merged file, then three for close, hash and append.
-            // With 3 files Maximum is 7. A file whose write throws skips its step, so Value stays
-            // below Maximum and "fertig!" is not shown.
+            // With 3 files Maximum is 7. A file whose write throws skips its step and is kept, so
+            // Value stays below Maximum and "fertig!" is not shown.
             ProgressBar1.Maximum = System.IO.Directory.GetFiles(Quellpfad, "*.ldt").Count() + 4;
             ProgressBar1.Value = 0;
 
@@ -141,6 +141,8 @@ namespace LDT3merge
             ProgressBar1.Value += 1;
 
             string[] files = System.IO.Directory.GetFiles(Quellpfad, "*.ldt");
+            // Only the files whose records were all written are deleted below.
+            var mergedFiles = new System.Collections.Generic.List<string>();
             for (int i = 0; i < files.Length; i++)
             {
                 var filepath = files[i];
@@ -152,6 +154,7 @@ namespace LDT3merge
                     {
                         Zieldatei.Write(lrow + "\r\n");
                     }
+                    mergedFiles.Add(filepath);
 
                     ProgressBar1.Value += 1;
                     ldtcount += 1;
@@ -163,7 +166,7 @@ namespace LDT3merge
                 }
             }
 
-            var deleteFiles = System.IO.Directory.GetFiles(Quellpfad, "*.ldt");
+            var deleteFiles = mergedFiles;
             foreach (var file in deleteFiles)
             {
                 try

@@ -24,8 +24,8 @@ namespace LDT3merge
             int ldtdatende = Array.FindIndex(Content, s => s == "01380018205");
             // Takes lines from the first start marker through the first end marker, both included;
             // e.g. start at 3 and end at 9 gives 7 lines. If the start marker is missing, Skip(-1)
-            // starts at the first line.
-            return Content.Skip(ldtdatanfang).Take(ldtdatende + 1 - ldtdatanfang);
+            // starts at the first line and the lines up to the end marker are taken.
+            return Content.Skip(ldtdatanfang).Take(ldtdatende + 1 - Math.Max(ldtdatanfang, 0));
         }
 
         public string CreateSHA1(string filename)
@@ -42,7 +42,7 @@ namespace LDT3merge
 
         public async Task StartInfoboxWebClientAsync(string InfoboxWebClient, bool Infoboxstart = false, bool Infoboxstop = false)
         {
-			Process process = new Process();
+			using Process process = new Process();
 			process.StartInfo.FileName = InfoboxWebClient;
             process.StartInfo.WorkingDirectory = System.IO.Path.GetDirectoryName(InfoboxWebClient);
             try
