@@ -22,6 +22,8 @@ namespace InfoBoxWebClient.Tests
                 editor.SetConfigValue("Neu", "Wert", "1");
                 editor.SetConfigValue("Einsender", "Wert", "777", false);
                 editor.SetConfigValue("LogLevel", "Wert", string.Empty);
+                // A new appender goes first under log4net, beside appenders that have children.
+                editor.SetLog4NetAppenderConfigValue("NeuerAppender", "type", "log4net.Appender.ConsoleAppender");
                 editor.SaveConfig();
 
                 var reread = new ConfigFileEditorWebClient(temp.Combine("c.config"));
@@ -29,6 +31,7 @@ namespace InfoBoxWebClient.Tests
                 Assert.Equal("12345", reread.GetConfigValue("Einsender"));
                 Assert.Equal("fallback", reread.GetConfigValue("LogLevel", "Wert", "fallback"));
                 Assert.Equal(string.Empty, reread.GetConfigValue("Unbekannt"));
+                Assert.Equal("log4net.Appender.ConsoleAppender", reread.GetLog4NetAppenderConfigValue("NeuerAppender", "type"));
             }
         }
 
@@ -42,6 +45,10 @@ namespace InfoBoxWebClient.Tests
                 Assert.Equal(string.Empty, editor.GetProxyConfigValue("ProxyAddress", "proxyaddress"));
                 editor.SetProxyConfigValue("ProxyEnable", "enabled", "True");
                 Assert.Equal("http://127.0.0.1:3128/", editor.GetProxyConfigValue("ProxyAddress", "proxyaddress"));
+                // An emptied address drops the attribute; a new one is added again.
+                editor.SetProxyConfigValue("ProxyAddress", "proxyaddress", string.Empty);
+                editor.SetProxyConfigValue("ProxyAddress", "proxyaddress", "http://127.0.0.1:3129/");
+                Assert.Equal("http://127.0.0.1:3129/", editor.GetProxyConfigValue("ProxyAddress", "proxyaddress"));
                 editor.DeleteProxyAdressAttribute();
                 Assert.Equal(string.Empty, editor.GetProxyConfigValue("ProxyAddress", "proxyaddress"));
             }

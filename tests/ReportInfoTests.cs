@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -138,6 +139,85 @@ namespace InfoBoxWebClient.Tests
             }
         }
 
+        [Fact]
+        public void DeleteAndArchiveRecordTheCheckedFilesBesideReports()
+        {
+            using (var temp = new TempFolder())
+            {
+                FeatureLicense.Activate(null);
+                // The LDT 3 file sorts before the LDT 2 file's reports 4711 and 4712.
+                string ldt3 = temp.Combine("1_777_20261205.ldt");
+                Ldt.WriteLdt3(ldt3);
+                string ldt2 = temp.Combine("LD012345.ldt");
+                Ldt.WriteLdt2(ldt2);
+                foreach (string action in new[] { "buttonDeleteAll", "ButtonArchiveAll" })
+                    using (var box = new FileListViewerBox(new List<XmlDocument> { FileListViewer.BuildFileReportList(ldt3, null), FileListViewer.BuildFileReportList(ldt2, null) }, true))
+                    {
+                        box.Show();
+                        Application.DoEvents();
+                        var answered = new List<Form>();
+                        Timer timer = AnswerDialogs(answered, DialogResult.Yes);
+                        TordelorMessageBox.PreventShow = false;
+                        try { ((Button)box.Controls.Find(action, true).Single()).PerformClick(); }
+                        finally { TordelorMessageBox.PreventShow = true; timer.Stop(); }
+                        // Only the question was shown, no error.
+                        Assert.Single(answered);
+                        Assert.Equal(new[] { ldt3 }, (action == "buttonDeleteAll" ? box.GetFilesToDelete() : box.GetFilesToArchive()).Select(f => f.FullName));
+                    }
+            }
+        }
+
+        [Fact]
+        public void PdfsOpenOnceKeepTheirBytesOutOfTheContentAndAreNamedAfterTheirFile()
+        {
+            using (var temp = new TempFolder())
+            {
+                TordelorMessageBox.PreventShow = true;
+                string pdf = temp.Combine("befund.pdf");
+                File.WriteAllBytes(pdf, Ldt.Pdf);
+                var opened = new List<Form>();
+                Timer timer = AnswerDialogs(opened, DialogResult.Cancel);
+                using (var box = new FileListViewerBox())
+                {
+                    box.Show();
+                    Application.DoEvents();
+                    box.Controls.Find("textBoxSearch", true).Single().Text = "PDF";
+                    try { ((FileListViewer)box.Controls.Find("fileListViewer", true).Single()).ShowFile(new FileInfo(pdf), null); }
+                    finally { timer.Stop(); }
+                    Assert.IsType<PdfBox>(Assert.Single(opened));
+                    Assert.Equal(string.Empty, box.Controls.Find("richTextBoxContent", true).Single().Text);
+                }
+
+                // Two attachments: the list stays to choose from, each PDF is named after the report file.
+                string base64 = Convert.ToBase64String(Ldt.Pdf);
+                using (var box = new PdfBox(new FileInfo(temp.Combine("befund.ldt")), new List<ListItem<string, string>> { new ListItem<string, string>("A", base64), new ListItem<string, string>("B", base64) }))
+                {
+                    box.Show();
+                    Application.DoEvents();
+                    Assert.False(((SplitContainer)box.Controls.Find("splitContainerPdf", true).Single()).Panel1Collapsed);
+                    var list = (ListBox)box.Controls.Find("listBoxPdf", true).Single();
+                    list.SelectedIndex = 1;
+                    Assert.True(File.Exists(temp.Combine(((ListItem<string, string>)list.SelectedItem).Key + "_befund.pdf")));
+                }
+            }
+        }
+
+        /// <summary>Answers every modal dialog until the returned timer stops, and lists them.</summary>
+        private static Timer AnswerDialogs(List<Form> answered, DialogResult answer)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !answered.Contains(f)).ToList())
+                {
+                    answered.Add(dialog);
+                    dialog.DialogResult = answer;
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
         /// <summary>Clicks a viewer's search button and returns the content's selection.</summary>
         private static (int, int) SearchStep(Form box, string button)
         {
@@ -154,6 +234,8 @@ namespace InfoBoxWebClient.Tests
                 TordelorMessageBox.PreventShow = true;
                 string path = temp.Combine("befund.txt");
                 File.WriteAllText(path, "Befund: Natrium 140\nKalium im Befund 5.9\nEnde des befundes\n");
+                using (var empty = new FileViewerBox())
+                    Assert.Equal(string.Empty, empty.Controls.Find("richTextBoxContent", true).Single().Text);
                 using (var box = new FileViewerBox(path))
                 {
                     box.Show();

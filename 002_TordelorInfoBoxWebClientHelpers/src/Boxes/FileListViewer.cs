@@ -196,10 +196,14 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                 listBoxFiles.Items.Add(item);
             }
 
+            bool isSelected = item.Equals(listBoxFiles.SelectedItem);
             listBoxFiles.SelectedItem = item;
-            // SelectedItem raises SelectedIndexChanged only when the selection changes. This call
-            // also covers an item that was already selected.
-            ShowFileInfo(fileInfo);
+            // SelectedItem raises SelectedIndexChanged, which shows the file, only when the
+            // selection changes. This call covers an item that was already selected.
+            if (isSelected)
+            {
+                ShowFileInfo(fileInfo);
+            }
         }
 
         /// <summary>
@@ -261,7 +265,11 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                     for (int i = listBoxFiles.CheckedIndices.Count - 1; i >= 0; i--)
                     {
                         int index = listBoxFiles.CheckedIndices[i];
-                        ListItem<FileInfo, string> item = (ListItem<FileInfo, string>)listBoxFiles.Items[index];
+                        // A report of a file list stands for no file of its own and is skipped.
+                        if (!(listBoxFiles.Items[index] is ListItem<FileInfo, string> item))
+                        {
+                            continue;
+                        }
                         
                         // Nothing is touched on disk here. The file is only recorded in
                         // FilesToDelete. Missing files stay listed and checked, and answering No
@@ -322,7 +330,11 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                     for (int i = listBoxFiles.CheckedIndices.Count - 1; i >= 0; i--)
                     {
                         int index = listBoxFiles.CheckedIndices[i];
-                        ListItem<FileInfo, string> item = (ListItem<FileInfo, string>)listBoxFiles.Items[index];
+                        // Reports are skipped as in DeleteSelected.
+                        if (!(listBoxFiles.Items[index] is ListItem<FileInfo, string> item))
+                        {
+                            continue;
+                        }
 
                         if (item.Key.Exists)
                         {
@@ -541,10 +553,13 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                     }
                     else if (fileInfo.Extension.ToLower() == ".pdf")
                     {
+                        // The content box stays empty for PDFs, also when the search reloads it.
+                        fileContent = string.Empty;
                         PdfBox pdf = new PdfBox();
                         pdf.LoadPdf(fileInfo.FullName);
                         // Opens a modal viewer and returns only when it is closed.
                         pdf.ShowDialog();
+                        pdf.Dispose();
                     }
                     else if (fileInfo.Extension.ToLower() == ".ldt")
                     {
@@ -627,9 +642,6 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                 // Reloading from fileContent wipes the highlights of the previous search before
                 // new ones are applied.
                 string tempContent = fileContent;
-                // Measured on the text shown before the reload below. For a new selection that
-                // text already comes from fileContent.
-                int occurrencesTotal = richTextBoxContent.Text.LastIndexOf(textBoxSearch.Text, StringComparison.CurrentCultureIgnoreCase) ;
                 // Cleared first, so that after an empty or unmatched search the prev and next
                 // buttons do nothing.
                 indices.Clear();
@@ -642,6 +654,8 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                 {
                     richTextBoxContent.Text = tempContent;
                 }
+                // Measured on the text just reloaded, which the hits below are taken from.
+                int occurrencesTotal = richTextBoxContent.Text.LastIndexOf(textBoxSearch.Text, StringComparison.CurrentCultureIgnoreCase) ;
 
                 // Remain "plain view" without search, if there is no match.
                 if (occurrencesTotal < 0)
@@ -708,8 +722,8 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                         currentIndex = indices.Count - 1;
                     }
 
-                    richTextBoxContent.Find(textBoxSearch.Text, indices[currentIndex], richTextBoxContent.TextLength, RichTextBoxFinds.None);
-                    richTextBoxContent.Select(indices[currentIndex], textBoxSearch.Text.Length);
+                    richTextBoxContent.Find(currentSearchString, indices[currentIndex], richTextBoxContent.TextLength, RichTextBoxFinds.None);
+                    richTextBoxContent.Select(indices[currentIndex], currentSearchString.Length);
                     richTextBoxContent.Select();
                 }
             }
@@ -736,8 +750,8 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                         currentIndex = 0;
                     }
 
-                    richTextBoxContent.Find(textBoxSearch.Text, indices[currentIndex], richTextBoxContent.TextLength, RichTextBoxFinds.None);
-                    richTextBoxContent.Select(indices[currentIndex], textBoxSearch.Text.Length);
+                    richTextBoxContent.Find(currentSearchString, indices[currentIndex], richTextBoxContent.TextLength, RichTextBoxFinds.None);
+                    richTextBoxContent.Select(indices[currentIndex], currentSearchString.Length);
                     richTextBoxContent.Select();
                 }
             }
@@ -776,7 +790,8 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                         DeleteFilesAfterClose = true
                     };
 
-                    pdf.ShowDialog();                
+                    pdf.ShowDialog();
+                    pdf.Dispose();
                 }
             }
             catch (Exception ex)

@@ -43,7 +43,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 	    private ToolTip toolTip;
 	    private Label labelSearch;
 	    
-        public FileViewerBox() : this(new FileInfo(string.Empty)) {}
+        public FileViewerBox() : this((FileInfo)null) {}
 	    
 	    public FileViewerBox(string filePath) : this(new FileInfo(filePath)) {}
 
@@ -62,9 +62,10 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 	            this.buttonSearch.Image = Resources.find;
 	            this.buttonSearchNext.Image = Resources.find_next;
 	            this.buttonSearchPrev.Image = Resources.find_previous;
-	            this.Text = fileInfo.FullName;
+	            // Without a file (the parameterless constructor) the viewer opens empty.
+	            this.Text = fileInfo?.FullName;
 	            
-	            if (fileInfo.Exists)
+	            if (fileInfo != null && fileInfo.Exists)
 	            {
 		            this.fileContent = File.ReadAllText(fileInfo.FullName, ReportInfo.GetLdtEncodingFromFilename(fileInfo.Name));
 		            this.labelFileInfo.Text = String.Format("Dateiinfo: {0}; Größe: {1}; Erstellung: {2}; Letzte Änderung: {3}",
@@ -81,8 +82,9 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 		            	this.richTextBoxContent.Rtf = this.fileContent;
 		            }
 		            else if (fileInfo.Extension.ToLower() == ".pdf") {
-	            		// The content box stays empty for PDFs; only the file info label is
-	            		// filled.
+	            		// The content box stays empty for PDFs, also when the search reloads it;
+	            		// only the file info label is filled.
+	            		this.fileContent = string.Empty;
 	            		System.Diagnostics.Process.Start(fileInfo.FullName);
 	            	}
 		            else
@@ -90,7 +92,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 			            this.richTextBoxContent.Text = this.fileContent;
 		            }
 	            }
-	            else
+	            else if (fileInfo != null)
 	            {
 	            	// For a missing file the message replaces the content, and the info label
 	            	// keeps "Dateiinfo: N/A".
@@ -173,9 +175,9 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 		        		this.currentIndex = this.indices.Count-1;
 		        	}
 		        	
-		        	this.richTextBoxContent.Find(textBoxSearch.Text, indices[this.currentIndex], this.richTextBoxContent.TextLength,
+		        	this.richTextBoxContent.Find(this.currentSearchString, indices[this.currentIndex], this.richTextBoxContent.TextLength,
 				    		RichTextBoxFinds.None);
-		        	this.richTextBoxContent.Select(indices[this.currentIndex], textBoxSearch.Text.Length);
+		        	this.richTextBoxContent.Select(indices[this.currentIndex], this.currentSearchString.Length);
 			    	this.richTextBoxContent.Select();
 			    }
         	}
@@ -198,9 +200,9 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 		        		this.currentIndex = 0;
 		        	}
 		        	
-			    	this.richTextBoxContent.Find(textBoxSearch.Text, indices[this.currentIndex], this.richTextBoxContent.TextLength,
+			    	this.richTextBoxContent.Find(this.currentSearchString, indices[this.currentIndex], this.richTextBoxContent.TextLength,
 				    		RichTextBoxFinds.None);
-			    	this.richTextBoxContent.Select(indices[this.currentIndex], textBoxSearch.Text.Length);
+			    	this.richTextBoxContent.Select(indices[this.currentIndex], this.currentSearchString.Length);
 			    	this.richTextBoxContent.Select();
 			    }
         	}

@@ -70,8 +70,12 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
         #region Methods
         public void LoadPdf(string filePath)
         {
-            splitContainerPdf.Panel1Collapsed = true;
-            _fileInfo = new FileInfo(filePath);
+            // The list stays open while it offers more than one PDF to choose from.
+            splitContainerPdf.Panel1Collapsed = listBoxPdf.Items.Count <= 1;
+            // A PDF of the list keeps being named after the given file, not after the PDF shown.
+            _fileInfo = _fileInfo ?? new FileInfo(filePath);
+            // The document shown before is released, so its file can be deleted on close.
+            pdfViewer.Document?.Dispose();
             pdfViewer.Document = PdfDocument.Load(filePath);
         }
         #endregion

@@ -226,8 +226,8 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
                 return GetLoggerDisplayColor("ERROR");
             else if (line.Contains($" WARN  "))
                 return GetLoggerDisplayColor("WARN");
-            else if (line.Contains($" SYSINFO  "))
-                return GetLoggerDisplayColor("SYSINFO");
+            else if (line.Contains($" INFO  "))
+                return GetLoggerDisplayColor("INFO");
             else if (line.Contains($" DEBUG "))
                 return GetLoggerDisplayColor("DEBUG");
 

@@ -116,11 +116,11 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
         private XmlNode CheckXMLPath(string xmlPath, string xmlID, bool atFirst, string attribute)
         {
             XmlNode retNode = null;
-            // With no id there is nothing to match or create, so null is returned even when an
-            // element exists on the path.
+            // With no id there is nothing to match or create, so the first element on the path
+            // is returned, or null when there is none.
             if (string.IsNullOrEmpty(xmlID))
             {
-                return null;
+                return xmlDoc.SelectSingleNode(xmlPath);
             }
             // The id is spliced into the XPath inside single quotes, so an id containing an
             // apostrophe yields an invalid expression and SelectSingleNode throws.
@@ -142,12 +142,10 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
 
 
                 neuNode.Attributes.Append(neuAttrName);
-                // InsertBefore uses retNode.FirstChild as the reference node, which is a child of
-                // retNode, not of the parent. It puts the new element first only when retNode has
-                // no children; then the reference is null and the element is appended.
+                // At first, the new element becomes the parent's first child.
                 if (atFirst == true)
                 {
-                    retNode.ParentNode.InsertBefore(neuNode, retNode.FirstChild);
+                    retNode.ParentNode.InsertBefore(neuNode, retNode.ParentNode.FirstChild);
                 }
                 else
                 {
@@ -179,8 +177,8 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
                 konfigNode = CheckXMLPath(xmlPfad, xmlID, atFirst, attribute);
             }
             // An empty field name skips all attribute work, so the call only finds or creates the
-            // element. With no match and a null or empty id, konfigNode is null and the attribute
-            // access below throws.
+            // element. With a null or empty id and no element on the path, konfigNode is null and
+            // the attribute access below throws.
             if (xmlFeldName.Length > 0)
             {
                 XmlAttribute xmlFeld;

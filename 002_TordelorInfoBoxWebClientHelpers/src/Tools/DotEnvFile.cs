@@ -175,8 +175,9 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
             {
                 Configuration config = GetAssemblyConfig(assembly);
 
-                // AppSettings Sektion vorhanden?
-                if (config.AppSettings != null)
+                // AppSettings Sektion vorhanden? (GetAssemblyConfig has shown its error and
+                // returned null when the configuration could not be opened.)
+                if (config != null && config.AppSettings != null)
                 {
                     // Key vorhanden?
                     KeyValueConfigurationElement c = config.AppSettings.Settings[key];
@@ -239,8 +240,9 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
 
             Configuration config = GetAssemblyConfig(assemblyType.Assembly);
 
-            // An unknown connection-string name yields an empty string, not null.
-            if ((config.ConnectionStrings != null) && (config.ConnectionStrings.ConnectionStrings[name] != null))
+            // An unknown connection-string name, or a configuration that could not be opened,
+            // yields an empty string, not null.
+            if ((config != null) && (config.ConnectionStrings != null) && (config.ConnectionStrings.ConnectionStrings[name] != null))
             {
                 result = config.ConnectionStrings.ConnectionStrings[name].ConnectionString;
             }
@@ -275,7 +277,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
 
             Configuration config = GetAssemblyConfig(assemblyType.Assembly);
 
-            if ((config.ConnectionStrings != null) && (config.ConnectionStrings.ConnectionStrings[name] != null))
+            if ((config != null) && (config.ConnectionStrings != null) && (config.ConnectionStrings.ConnectionStrings[name] != null))
             {
                 // An entry without a providerName attribute yields whatever
                 // ConnectionStringSettings returns for it.

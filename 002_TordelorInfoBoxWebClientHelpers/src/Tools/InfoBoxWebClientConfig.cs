@@ -547,7 +547,9 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
 			}
 
 			ConfigFileEditorWebClient editor = new ConfigFileEditorWebClient(configItems.FilePath);
-			// Each load starts with a fresh crypt object that holds only the keys set below.
+			// Each load starts with a fresh crypt object that holds only the keys set below; the
+			// previous one is released.
+			infoBoxCrypt?.Dispose();
 			infoBoxCrypt = new InfoBoxCrypt();
 
 			string signature = editor.GetConfigValue("LaborInfoSecure", "Signatur");

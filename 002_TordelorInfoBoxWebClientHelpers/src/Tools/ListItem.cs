@@ -63,12 +63,12 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
 
         public override string ToString()
         {
-            if (Key.GetType() == typeof(FileInfo))
+            if (Key?.GetType() == typeof(FileInfo))
                 return ((FileInfo)System.Convert.ChangeType(Key, typeof(FileInfo))).Name;
-            else if (Key.GetType() == typeof(Report))
+            else if (Key?.GetType() == typeof(Report))
                 return ((Report)System.Convert.ChangeType(Key, typeof(Report))).Name;
             else
-                return Value.ToString();
+                return Value?.ToString() ?? string.Empty;
         }
     }
 }

@@ -87,8 +87,8 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
             DeflateStream objZIPStream = new DeflateStream(objStream, CompressionMode.Compress, true);
 
             objZIPStream.Write(buffer, 0, buffer.Length);
+            objZIPStream.Close();
             objStream.Position = 0;
-            objZIPStream.Flush();
             return objStream;
         }
 
@@ -111,12 +111,12 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
         public static Byte[] ZipStreamRead(Stream objStream)
         {
             objStream.Position = 0;
-            GZipStream objZIPStream = new GZipStream(objStream, CompressionMode.Decompress, true);
-            byte[] buffer = new byte[objStream.Length];
-            objStream.Read(buffer, 0, buffer.Length);
-            objZIPStream.Flush();
+            DeflateStream objZIPStream = new DeflateStream(objStream, CompressionMode.Decompress, true);
+            MemoryStream buffer = new MemoryStream();
+            objZIPStream.CopyTo(buffer);
+            objZIPStream.Close();
 
-            return buffer;
+            return buffer.ToArray();
         }
 
         public static String Decompress2String(String value)
