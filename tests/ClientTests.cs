@@ -56,6 +56,22 @@ namespace InfoBoxWebClient.Tests
             timer.Start();
         }
 
+        /// <summary>Answers every modal dialog until the returned timer stops, and lists them.</summary>
+        internal static Timer AnswerDialogs(List<Form> answered, DialogResult answer)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !answered.Contains(f)).ToList())
+                {
+                    answered.Add(dialog);
+                    dialog.DialogResult = answer;
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
         [Fact]
         public void SettingsLoadOverrideAndSaveRoundTripWithStoredPassword()
         {
@@ -136,6 +152,21 @@ namespace InfoBoxWebClient.Tests
 
                 Assert.False(Directory.Exists(temp.Combine("archiv", "2020")));
                 Assert.True(File.Exists(recent));
+
+                // Old files alone, one folder below the archive: the archive folder itself stays.
+                Directory.Delete(temp.Combine("archiv"), true);
+                Directory.CreateDirectory(temp.Combine("archiv", "2019"));
+                File.WriteAllText(old = temp.Combine("archiv", "2019", "alt.ldt"), "x");
+                File.SetCreationTime(old, longAgo);
+                File.SetLastWriteTime(old, longAgo);
+                File.SetLastAccessTime(old, longAgo);
+                using (var form = new MainForm(false, false, false, false, false, new Dictionary<string, string>()))
+                {
+                    form.Show();
+                    Application.DoEvents();
+                }
+                Assert.False(File.Exists(old));
+                Assert.True(Directory.Exists(temp.Combine("archiv")));
             }
         }
 
@@ -212,11 +243,20 @@ namespace InfoBoxWebClient.Tests
                         Assert.Equal(file.EndsWith(".pdf") ? "PdfBox" : "FileListViewerBox", LastDialog.GetType().Name);
                     }
 
+                    // A checked file that is gone before the click is skipped.
+                    File.WriteAllText(Path.Combine(day, "weg.ldt"), "x");
+                    Click(tab, "ButtonRefresh_Click");
+                    archive = Find<TreeView>(tab, "treeViewArchiveFiles");
                     archive.Nodes[0].Checked = true;
-                    AnswerNextDialog(form, DialogResult.Yes);
+                    File.Delete(Path.Combine(day, "weg.ldt"));
+                    var answered = new List<Form>();
+                    Timer timer = AnswerDialogs(answered, DialogResult.Yes);
                     TordelorMessageBox.PreventShow = false;
                     try { Click(tab, "ButtonArchiveGet_Click"); }
-                    finally { TordelorMessageBox.PreventShow = true; }
+                    finally { TordelorMessageBox.PreventShow = true; timer.Stop(); }
+                    // The question only, no error, and the tab is usable again.
+                    Assert.Single(answered);
+                    Assert.True(tabs.Enabled);
                 }
 
                 Assert.Equal(new[] { "LD012345.ldt", "Z01_777_1.ldt", "befund.pdf" }, Directory.GetFiles(temp.Combine("eingang")).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));

@@ -156,7 +156,7 @@ namespace InfoBoxWebClient.Tests
                         box.Show();
                         Application.DoEvents();
                         var answered = new List<Form>();
-                        Timer timer = AnswerDialogs(answered, DialogResult.Yes);
+                        Timer timer = ClientTests.AnswerDialogs(answered, DialogResult.Yes);
                         TordelorMessageBox.PreventShow = false;
                         try { ((Button)box.Controls.Find(action, true).Single()).PerformClick(); }
                         finally { TordelorMessageBox.PreventShow = true; timer.Stop(); }
@@ -176,7 +176,7 @@ namespace InfoBoxWebClient.Tests
                 string pdf = temp.Combine("befund.pdf");
                 File.WriteAllBytes(pdf, Ldt.Pdf);
                 var opened = new List<Form>();
-                Timer timer = AnswerDialogs(opened, DialogResult.Cancel);
+                Timer timer = ClientTests.AnswerDialogs(opened, DialogResult.Cancel);
                 using (var box = new FileListViewerBox())
                 {
                     box.Show();
@@ -200,22 +200,6 @@ namespace InfoBoxWebClient.Tests
                     Assert.True(File.Exists(temp.Combine(((ListItem<string, string>)list.SelectedItem).Key + "_befund.pdf")));
                 }
             }
-        }
-
-        /// <summary>Answers every modal dialog until the returned timer stops, and lists them.</summary>
-        private static Timer AnswerDialogs(List<Form> answered, DialogResult answer)
-        {
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !answered.Contains(f)).ToList())
-                {
-                    answered.Add(dialog);
-                    dialog.DialogResult = answer;
-                }
-            };
-            timer.Start();
-            return timer;
         }
 
         /// <summary>Clicks a viewer's search button and returns the content's selection.</summary>

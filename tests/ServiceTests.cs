@@ -24,7 +24,8 @@ namespace InfoBoxWebClient.Tests
     {
         private readonly string clientConfigPath;
         private readonly string clientConfig;
-        private readonly ServiceHost host;
+        private readonly int port;
+        private ServiceHost host;
 
         public Lab(TempFolder temp)
         {
@@ -38,7 +39,7 @@ namespace InfoBoxWebClient.Tests
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             host = ServiceHostStandIn.Start(port, Data);
 
@@ -61,6 +62,15 @@ namespace InfoBoxWebClient.Tests
                 config.LoadCommandlineConfig(ref overrides);
             }
             return new InfoBoxWebClientConvertFunction(config.ParamBitRateRsa, config.ParamBitRateAes, config.ParamBitRateSha) { ClientConfig = config };
+        }
+
+        /// <summary>The lab goes off line (true) or on line again (false).</summary>
+        public void Unreachable(bool off)
+        {
+            if (off)
+                host.Close();
+            else
+                host = ServiceHostStandIn.Start(port, Data);
         }
 
         public void Dispose()
@@ -117,6 +127,30 @@ namespace InfoBoxWebClient.Tests
                 Assert.Equal(Directory.GetFiles(ClientToolbox.LoggerPath, "*.log").Length.ToString(), sent);
                 Assert.Equal(int.Parse(sent), Directory.GetFiles(Path.Combine(lab.Data, "logs", "12345")).Length);
                 client.Logout();
+            }
+        }
+
+        [Fact]
+        public void AnUnreachableLabStopsTheAbrufAndTheNextOneLogsInAnew()
+        {
+            using (var temp = new TempFolder())
+            using (var lab = new Lab(temp))
+            {
+                Ldt.WriteLdt3(Path.Combine(lab.Data, "12345", "Z01_12345_1.ldt"));
+                var client = lab.Client();
+
+                // Before the login and within a session.
+                foreach (bool dayRequest in new[] { false, true })
+                {
+                    lab.Unreachable(true);
+                    client.GetAllFiles(null, dayRequest);
+                    Assert.Empty(Directory.GetFiles(temp.Combine("eingang")));
+                    lab.Unreachable(false);
+                    client.GetAllFiles(null, dayRequest);
+                    Assert.Single(Directory.GetFiles(temp.Combine("eingang")));
+                    File.Delete(temp.Combine("eingang", "Z01_12345_1.ldt"));
+                }
+                Assert.True(client.Logout());
             }
         }
 

@@ -126,7 +126,7 @@ namespace BRANELOR.Log
         // ******************************************
         private bool InitLogFile(string LogPath)
         {
-                return InitLogFile(LogPath, null);
+                return InitLogFile(LogPath, mstrLogHeaderInfo);
         }
 
         /// <summary>
@@ -295,7 +295,7 @@ namespace BRANELOR.Log
                         Zeile = Zeile.PadRight(Laenge, chFill);
                     }
 
-                    StreamWriter myFile = new StreamWriter(mstrlogFile, true);
+                    using StreamWriter myFile = new StreamWriter(mstrlogFile, true);
                     myFile.WriteLine(Zeile);
                     myFile.Close();
                 }

@@ -188,6 +188,7 @@ namespace Tordelor.InfoBoxWebClient
 				else
 				{
 					FileInfo[] files = archiveDirectory.GetFiles("*.*", SearchOption.AllDirectories);
+					string archiveRoot = archiveDirectory.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 					foreach (FileInfo archiveFile in files)
 					{
 						// Each file is handled on its own, so a locked file does not stop the
@@ -200,17 +201,16 @@ namespace Tordelor.InfoBoxWebClient
 								archiveFile.Delete();
 							}
 							// An emptied folder is removed, then up to two empty ancestors are
-							// removed too. This assumes the archive is at most three folder levels
-							// deep; the grandparent can be the archive root itself.
-							if (archiveFile.Directory.GetFiles().Length == 0)
+							// removed too (day, month and year). The archive root itself stays.
+							if (archiveFile.Directory.GetFiles().Length == 0 && archiveFile.DirectoryName != archiveRoot)
 							{
 								DirectoryInfo parent = archiveFile.Directory.Parent;
 								archiveFile.Directory.Delete();
-								if (parent.GetDirectories().Length == 0)
+								if (parent.GetDirectories().Length == 0 && parent.FullName != archiveRoot)
 								{
 									DirectoryInfo grandParent = parent.Parent;
 									parent.Delete();
-									if (grandParent.GetDirectories().Length == 0)
+									if (grandParent.GetDirectories().Length == 0 && grandParent.FullName != archiveRoot)
 									{
 										grandParent.Delete();
 									}
@@ -302,8 +302,9 @@ namespace Tordelor.InfoBoxWebClient
 				foreach (string wmiClass in wmiClasses)
 				{
 					ClientToolbox.Logger.Debug(wmiClass);
-					System.Management.ManagementObjectSearcher managementObjectSearcher = new System.Management.ManagementObjectSearcher("select * from " + wmiClass);
-					foreach (System.Management.ManagementObject managementObject in managementObjectSearcher.Get())
+					using System.Management.ManagementObjectSearcher managementObjectSearcher = new System.Management.ManagementObjectSearcher("select * from " + wmiClass);
+					using System.Management.ManagementObjectCollection managementObjects = managementObjectSearcher.Get();
+					foreach (System.Management.ManagementObject managementObject in managementObjects)
 					{
 						log.Debug("  " + managementObject);
 						foreach (System.Management.PropertyData property in managementObject.Properties)
@@ -324,11 +325,10 @@ namespace Tordelor.InfoBoxWebClient
 
 		protected override void Dispose(bool disposing)
 		{
-			// The config and convert function are disposed only when the designer container is
-			// non-null.
-			if (disposing && components != null)
+			// The config and convert function are disposed with the form.
+			if (disposing)
 			{
-				components.Dispose();
+				components?.Dispose();
 				infoBoxWebClientConfig.Dispose();
 				infoBoxWebClientConvertFunction.Dispose();
 			}

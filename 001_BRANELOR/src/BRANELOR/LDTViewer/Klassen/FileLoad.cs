@@ -109,7 +109,7 @@ namespace BRANELOR.LDTViewer.Klassen
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex);
+                throw new InvalidOperationException("Fehler bei ReadPath()!", ex);
             }
         }
     }

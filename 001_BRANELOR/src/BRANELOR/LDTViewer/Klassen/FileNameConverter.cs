@@ -36,7 +36,7 @@ namespace BRANELOR.LDTViewer.Klassen
         private string patternA = @"\d{1,3}(-)\w{3,5}(-)\d{6}";
         /// <summary>
         /// Fourteen digits, any char, three digits, any char; the date mode below reads
-        /// yyyyMMddHHmmss from the first fourteen digits and the code from index 22 on.
+        /// yyyyMMddHHmmss from the first fourteen characters and the code from index 22 on.
         /// </summary>
         private string patternB = @"\d{14}(.)\d{3}(.)";
         private string path = "";
@@ -49,8 +49,8 @@ namespace BRANELOR.LDTViewer.Klassen
         // aus dem FileNamen wird das Datum und ein Token herausgelesen
         public DateTime splitFileName(string path)
         {
-            // The year and day-of-year come from the moment the instance was created, not from the
-            // time of this call.
+            // The year and day-of-year come from the time of this call.
+            this.today = DateTime.Now;
             this.jahrInt = this.today.Year;
             this.jahresTagIntToday = this.today.DayOfYear;
 
@@ -137,7 +137,9 @@ namespace BRANELOR.LDTViewer.Klassen
                 }
                 catch
                 {
+                    // Without a day the file's creation time set by setDefault is the date.
                     this.setDefault();
+                    return this.dt;
                 }
 
                 // A day-of-year later than today's belongs to the previous year, e.g. day 300 seen
@@ -150,10 +152,12 @@ namespace BRANELOR.LDTViewer.Klassen
             }
             else if (Regex.IsMatch(input, patternB))                      // Kürzel nach Anforderungsdefinition (Datum-Modus)
             {
-                // Throws ArgumentOutOfRangeException for names shorter than 22 chars; there is no
-                // try around this line.
-                this.einsenderkuerzel = input.Substring(22);
-                string data = this.getStringInBetween("", ".", input);
+                // A name shorter than 22 chars carries no code, and the default code is kept.
+                if (input.Length >= 22)
+                    this.einsenderkuerzel = input.Substring(22);
+                else
+                    this.setDefault();
+                string data = input.Substring(0, 14);
                 // Characters 8 to 13 of the leading digits hold HHmmss.
                 this.setTime(data.Substring(8));
                 this.checkToken(this.einsenderkuerzel);
@@ -166,10 +170,10 @@ namespace BRANELOR.LDTViewer.Klassen
                 }
                 catch
                 {
+                    // If parsing failed, the file's creation time set by setDefault is the date.
                     this.setDefault();
+                    return this.dt;
                 }
-                // If parsing failed, the month and day kept from an earlier call, or 0 on a fresh
-                // instance, reach the DateTime constructor, and 0 throws.
                 return this.getDatum(jahrInt, monatInt, tagInt, stunde, minute, sekunde);
             }
             else if (input.ToUpper().StartsWith("X") || input.ToUpper().StartsWith("A"))

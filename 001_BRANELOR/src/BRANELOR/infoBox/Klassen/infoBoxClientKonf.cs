@@ -131,9 +131,13 @@ namespace BRANELOR.infoBox.Klassen
                         {
                             return (int)UpdateStatus.Updated;
                         }
+                        // Nothing to migrate: the user's own configuration is put back.
+                        File.Copy(Application.StartupPath + @"\user.config.v" + currentUserVersionNr.ToString(4), Application.StartupPath + @"\user.config", true);
                         break;
                     default:
                         mLogFile.LogFrame("Die vorliegende Versionsnummer kann nicht automatisch aktualisiert werden! Die Konfiguration muss ggf. manuell angepasst werden.");
+                        // The user's own configuration is put back, to be adjusted by hand.
+                        File.Copy(Application.StartupPath + @"\user.config.v" + currentUserVersionNr.ToString(4), Application.StartupPath + @"\user.config", true);
                         return (int)UpdateStatus.UpdateFailed;
                 }
                 return (int)UpdateStatus.NoUpdate;

@@ -94,9 +94,9 @@ internal class BRANELORConvert {
 
     public byte[] TextString2ByteArray(ref string str) {
         try {
-            // Encoding.Default is the system ANSI code page, not ASCII, so the bytes depend on the
-            // machine. Characters outside that code page become substitutes.
-            Encoding ascii = Encoding.Default;
+            // Code page 1252, as the service uses it; it maps every byte to a character and back,
+            // so packed and encrypted bytes survive as text. Other characters become substitutes.
+            Encoding ascii = Encoding.GetEncoding(1252);
             return ascii.GetBytes(str);
         }
         catch (Exception exp) {
@@ -108,7 +108,7 @@ internal class BRANELORConvert {
         try {
             // Must match the encoding used in TextString2ByteArray for a round trip to give back
             // the same text.
-            Encoding ascii = Encoding.Default;
+            Encoding ascii = Encoding.GetEncoding(1252);
             return ascii.GetString(Barr);
         }
         catch (Exception exp) {

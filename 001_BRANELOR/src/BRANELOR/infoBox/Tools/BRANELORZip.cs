@@ -142,8 +142,8 @@ namespace BRANELOR.infoBox.Tools
                 Stream mystream = new MemoryStream();
                 DeflateStream zipstream = new DeflateStream(mystream, CompressionMode.Compress, true);
                 zipstream.Write(buffer, 0, buffer.Length);
+                zipstream.Close();
                 mystream.Position = 0;
-                zipstream.Flush();
                 return mystream;
             }
             catch (Exception myEx)
@@ -195,12 +195,12 @@ namespace BRANELOR.infoBox.Tools
             try
             {
                 ObjStream.Position = 0;
-                GZipStream zipstream = new GZipStream(ObjStream, CompressionMode.Decompress, true);
+                DeflateStream zipstream = new DeflateStream(ObjStream, CompressionMode.Decompress, true);
 
-                byte[] buffer = new byte[ObjStream.Length];
-                ObjStream.Read(buffer, 0, buffer.Length);
-                zipstream.Flush();
-                return buffer;
+                MemoryStream buffer = new MemoryStream();
+                zipstream.CopyTo(buffer);
+                zipstream.Close();
+                return buffer.ToArray();
             }
             catch (Exception myEx)
             {

@@ -76,7 +76,8 @@ namespace BRANELOR.infoBox.Tools
                     return sRet;
                 }
 
-                int iMaxBytes = (KeySize - 10);
+                // PKCS#1 v1.5 padding takes 11 of the key's bytes.
+                int iMaxBytes = (KeySize / 8) - 11;
 
                 long iLen = (Wert.Length);
                 long iPanCount;
@@ -98,9 +99,11 @@ namespace BRANELOR.infoBox.Tools
                 for (int i = 0; i <= iPanCount; i++)
                 {
                     iBase = (i * iMaxBytes);
-                    Wert.Read(bData, iBase, bData.Length);
+                    Wert.Position = iBase;
+                    int iRead = Wert.Read(bData, 0, bData.Length);
 
-                    sRet[i].Write(bData, 0, bData.Length);
+                    sRet[i] = new MemoryStream();
+                    sRet[i].Write(bData, 0, iRead);
                 }
 
                 for (int i = 0; i <= iPanCount; i++)
@@ -108,8 +111,9 @@ namespace BRANELOR.infoBox.Tools
                     bData = null;
                     bData = new byte[sRet[i].Length];
 
-                    Wert.Read(bData, 0, bData.Length);
-                    RSAEncrypt(bData, mRSA.ExportParameters(false), false);
+                    sRet[i].Position = 0;
+                    sRet[i].Read(bData, 0, bData.Length);
+                    bData = RSAEncrypt(bData, mRSA.ExportParameters(false), false);
 
                     sRet[i].SetLength(0);
                     sRet[i].Write(bData, 0, bData.Length);
@@ -223,7 +227,7 @@ namespace BRANELOR.infoBox.Tools
 
                 for (int i = 0; i < Wert.Length; i++)
                 {
-                    DeEncrypt(ref Wert[i]);
+                    Wert[i] = DeEncrypt(ref Wert[i]);
 
                     Ret = null;
                     Ret = new byte[Wert[i].Length];
@@ -233,6 +237,7 @@ namespace BRANELOR.infoBox.Tools
                     sRet.Flush();
                 }
 
+                sRet.Position = 0;
                 return sRet;
             }
             catch (Exception ex)
@@ -351,7 +356,7 @@ namespace BRANELOR.infoBox.Tools
         {
             try
             {
-                RSACryptoServiceProvider RSA = new RSACryptoServiceProvider(KeySize);
+                using RSACryptoServiceProvider RSA = new RSACryptoServiceProvider(KeySize);
                 RSA.ImportParameters(RSAKeyInfo);
 
                 return RSA.Encrypt(DataToEncrypt, DoOAEPPadding);
@@ -364,7 +369,7 @@ namespace BRANELOR.infoBox.Tools
         {
             try
             {
-                RSACryptoServiceProvider RSA = new RSACryptoServiceProvider(KeySize);
+                using RSACryptoServiceProvider RSA = new RSACryptoServiceProvider(KeySize);
                 RSA.ImportParameters(RSAKeyInfo);
 
                 return RSA.Decrypt(DataToDecrypt, DoOAEPPadding);
@@ -377,7 +382,7 @@ namespace BRANELOR.infoBox.Tools
         {
             try
             {
-                RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
+                using RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
                 RSA.ImportParameters(Key);
 
                 return RSA.SignData(DataToSign, new SHA1CryptoServiceProvider());
@@ -390,7 +395,7 @@ namespace BRANELOR.infoBox.Tools
         {
             try
             {
-                RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
+                using RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
                 RSA.ImportParameters(Key);
 
                 return RSA.VerifyData(DataToVerify, new SHA1CryptoServiceProvider(),SignedData);

@@ -46,7 +46,7 @@ namespace BRANELOR.infoBox.WebClient {
                 DialogResult d = MessageBox.Show("Achtung ! Sobald Sie die Proxy-Einstellungen verändern, muss das Programm neu gestartet werden. Änderung sichern und das Programm neu starten ?", "Speichern...", MessageBoxButtons.YesNo);
                 if(d == DialogResult.Yes) {
                     
-                    if(!string.IsNullOrEmpty(proxyAdress)&& !proxyAdress.StartsWith("http://")) {
+                    if(!string.IsNullOrEmpty(proxyAdress)&& !proxyAdress.StartsWith("http://") && !proxyAdress.StartsWith("https://")) {
                         proxyAdress = "http://"+proxyAdress;
                     }
 

@@ -336,6 +336,7 @@ namespace Tordelor.InfoBoxWebClient.TabPages
                             FileInfo outputFile = new FileInfo(Path.Combine(ClientConfig.ParamSavePfad, filename));
                             // A checked file may have been removed since the tree was built. Such
                             // entries are skipped without a message.
+                            fileInfo.Refresh();
                             if (fileInfo.Exists)
                             {
                                 // Remove existing file
@@ -359,6 +360,7 @@ namespace Tordelor.InfoBoxWebClient.TabPages
             }
             catch (Exception ex)
             {
+                EnableControls(true);
                 ExceptionHandler.HandleException(ex, MethodInfo.GetCurrentMethod());
             }
         }
@@ -406,10 +408,14 @@ namespace Tordelor.InfoBoxWebClient.TabPages
                         PdfBox pdfBox = new PdfBox();
                         pdfBox.LoadPdf(filename);
                         pdfBox.ShowDialog();
+                        pdfBox.Dispose();
                     }
                     else
                     {
-                        new FileListViewerBox(FileListViewer.BuildFileReportList(filename, null)).ShowDialog();
+                        using (FileListViewerBox fileListViewerBox = new FileListViewerBox(FileListViewer.BuildFileReportList(filename, null)))
+                        {
+                            fileListViewerBox.ShowDialog();
+                        }
                     }
                 }
             }
@@ -554,7 +560,10 @@ namespace Tordelor.InfoBoxWebClient.TabPages
             {
                 if (!string.IsNullOrEmpty(e.Node.Name) && File.Exists(e.Node.Name))
                 {
-                    new FileListViewerBox(FileListViewer.BuildFileReportList(e.Node.Name, null)).ShowDialog();
+                    using (FileListViewerBox fileListViewerBox = new FileListViewerBox(FileListViewer.BuildFileReportList(e.Node.Name, null)))
+                    {
+                        fileListViewerBox.ShowDialog();
+                    }
                 }
             }
             catch (Exception ex)

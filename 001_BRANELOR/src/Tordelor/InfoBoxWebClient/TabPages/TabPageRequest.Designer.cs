@@ -140,8 +140,8 @@ namespace Tordelor.InfoBoxWebClient.TabPages {
 		/// </summary>
 		/// <param name="disposing"></param>
 		protected override void Dispose(bool disposing) {
-			if (disposing && components != null) {
-				components.Dispose();
+			if (disposing) {
+				components?.Dispose();
 				this.infoBoxWebClientConfig.Dispose();
 				this.infoBoxWebClientConvertFunction.Dispose();
 			}

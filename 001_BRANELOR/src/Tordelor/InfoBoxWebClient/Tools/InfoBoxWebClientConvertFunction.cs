@@ -52,7 +52,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
             {
                 if (disposing)
                 {
-                    this.infoBoxWebClientConfig.Dispose();
+                    this.infoBoxWebClientConfig?.Dispose();
                     ((IDisposable)this.service2Client).Dispose();
                 }
 
@@ -132,6 +132,8 @@ namespace Tordelor.InfoBoxWebClient.Tools
                     key2InfoboxGet = this.DoFunctionString(this.infoBoxContainer);
                     if (key2InfoboxGet.Count == 0)
                     {
+                        // no keys were exchanged; the next call logs in anew
+                        infoBoxCrypt = null;
                         return "KEY_ERROR";
                     }
 
@@ -179,6 +181,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
             catch (Exception ex)
             {
                 this.Logout();
+                infoBoxCrypt = null;
                 this.ClientConfig.SessionId = 0;
                 this.ClientConfig.SessionAesKey = string.Empty;
                 this.ClientConfig.SessionAesIv = string.Empty;
@@ -244,7 +247,12 @@ namespace Tordelor.InfoBoxWebClient.Tools
             }
             catch (Exception ex)
             {
-                this.Logout();
+                // a failed logout ends the session in Logout itself and logs out no further
+                if (container.Container != StructsEnumCodes.Container.LOGOUT)
+                {
+                    this.Logout();
+                }
+
                 ExceptionHandler.HandleException(ex, MethodInfo.GetCurrentMethod());
 
                 return new List<string>();
@@ -293,7 +301,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
                     foreach (var val in versionPairs)
                     {
                         string[] keyValue = val.Split(equalSplit, StringSplitOptions.RemoveEmptyEntries);
-                        if (keyValue.Length != 0)
+                        if (keyValue.Length > 1)
                         {
                             answerVersionDic[keyValue[0]] = keyValue[1];
                         }
@@ -557,7 +565,8 @@ namespace Tordelor.InfoBoxWebClient.Tools
 
                 var exeFile = new List<StructsEnumCodes.ListItem>();
                 StructsEnumCodes.ListItem listItem;
-                string updateResult = this.DoFunctionString(this.infoBoxContainer)[0];
+                List<string> updateList = this.DoFunctionString(this.infoBoxContainer);
+                string updateResult = updateList.Count > 0 ? updateList[0] : string.Empty;
                 var messageString = new StringBuilder();
 
                 messageString.Append(updateResult.Length + " Zeile");

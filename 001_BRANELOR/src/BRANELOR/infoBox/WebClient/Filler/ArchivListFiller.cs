@@ -29,11 +29,10 @@ namespace BRANELOR.infoBox.WebClient.Filler
             archivDgv.Rows.Clear();
             archivDgv.DataSource = null;
 
-            // The loop bound comes from archivPath but line 34 indexes the savePath list with the
-            // same i, so savePath must hold at least as many files as archivPath.
+            // One entry per archive file, in the order of the grid rows.
             for (int i = 0; i < mArchivParser.getFileList(archivPath).Count; i++)
             {
-                archivFileList.Add(Path.GetFileName(mArchivParser.getFileList(savePath)[i]));
+                archivFileList.Add(Path.GetFileName(mArchivParser.getFileList(archivPath)[i]));
 
                 // splitFileName must run before getSenderToken on line 40, because the sender cell
                 // reads the token taken from this file name.

@@ -161,11 +161,12 @@ namespace BRANELOR.infoBox.WebClient.Interfaces
                         Arr_In = this.infService.DoFunctionString(Arr_In);
                         // sollten augenscheinliche Sicherheitsprobleme aufgetreten sein (nulls im Dataset übersendet
                         // Schlüsselpaar neu generieren
-                        if (Arr_In == null)
+                        if (Arr_In == null && this.KryptSend != null)
                         { //Lassen wir wenn möglich nicht zu
 
-                        // A null reply discards the session key and runs a new key exchange before
-                        // one retry.
+                        // A null reply to an encrypted request discards the session key and runs a
+                        // new key exchange before one retry. A null reply to an unencrypted one,
+                        // such as the key exchange itself, is not retried.
                         this.KryptSend = null;
                         this.KeyInitForSent();
                         Arr_In = this.KryptSend.Encrypt(infContainer);
@@ -413,13 +414,14 @@ namespace BRANELOR.infoBox.WebClient.Interfaces
                     Collection<infoBoxContainer.mListItem> FileList_Col = new Collection<infoBoxContainer.mListItem>();
 
                     Tools.infoBoxKrypt PKeyClient = new Tools.infoBoxKrypt(this.mIntKryptKeyLen);
+                    PKeyClient.Status += new Tools.infoBoxKrypt.Ereignis(this.Logging);
                     //Pruefung auf entsprechende PublicKeys
                     this.KeyInitForSent();
                     //String in Container aufnehmen und Daten vom Service holen
                     this.minfoCont.Set2UpdateGet(PKeyClient.PublicKey, strVersion, strSignatur, ExeLen);
-                    // Only the first element is used, and it is not decrypted with PKeyClient
-                    // before parsing.
-                    String ValueString = this.DoFunctionString(this.minfoCont.TypeXML_String)[0];
+                    // The service encrypts the answer for PKeyClient's public key, as in
+                    // FilesDownload; all its lines are decrypted into one string.
+                    String ValueString = PKeyClient.DeEncrypt(this.DoFunctionString(this.minfoCont.TypeXML_String), false);
 
                     // Logs the character count of the string, not a line count.
                     this.Logging(ValueString.Length.ToString() + " Zeilen in Antwort.", true);
