@@ -111,12 +111,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
         public static Byte[] ZipStreamRead(Stream objStream)
         {
             objStream.Position = 0;
-            DeflateStream objZIPStream = new DeflateStream(objStream, CompressionMode.Decompress, true);
-            MemoryStream buffer = new MemoryStream();
-            objZIPStream.CopyTo(buffer);
-            objZIPStream.Close();
-
-            return buffer.ToArray();
+            return DecompressByteArray(TordelorConvert.Stream2Bytes(objStream));
         }
 
         public static String Decompress2String(String value)

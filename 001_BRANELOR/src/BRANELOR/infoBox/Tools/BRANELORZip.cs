@@ -195,12 +195,7 @@ namespace BRANELOR.infoBox.Tools
             try
             {
                 ObjStream.Position = 0;
-                DeflateStream zipstream = new DeflateStream(ObjStream, CompressionMode.Decompress, true);
-
-                MemoryStream buffer = new MemoryStream();
-                zipstream.CopyTo(buffer);
-                zipstream.Close();
-                return buffer.ToArray();
+                return this.DecompressByteArray(mConvert.Stream2Bytes(ObjStream));
             }
             catch (Exception myEx)
             {
