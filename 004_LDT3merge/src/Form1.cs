@@ -88,8 +88,8 @@ namespace LDT3merge
             btnMerge.Enabled = false;
             int ldtcount = 0;
             // One step for the header, one per merged file, then three for close, hash and append.
-            // With 3 files Maximum is 7. A file whose write throws skips its step and is kept, so
-            // Value stays below Maximum and "fertig!" is not shown.
+            // With 3 files Maximum is 7. A file whose read or write throws skips its step and is
+            // kept, so Value stays below Maximum and "fertig!" is not shown.
             ProgressBar1.Maximum = System.IO.Directory.GetFiles(Quellpfad, "*.ldt").Count() + 4;
             ProgressBar1.Value = 0;
 
@@ -111,6 +111,10 @@ namespace LDT3merge
                 Header = HeaderFile;
             }
 
+            // The header is read before the target file is opened, so a header that cannot be read
+            // leaves no target file open.
+            string[] kopfdaten = System.IO.File.ReadAllLines(Header, Encoding.GetEncoding(28605));
+
             string zielDateiPfad;
             if (Zieldateiname == "")
             {
@@ -126,7 +130,6 @@ namespace LDT3merge
                 Zieldatei = My.MyProject.Computer.FileSystem.OpenTextFileWriter(zielDateiPfad, false, Encoding.GetEncoding(28605));
             }
 
-            string[] kopfdaten = System.IO.File.ReadAllLines(Header, Encoding.GetEncoding(28605));
             foreach (var ldt in Compute.KopfDat(kopfdaten))
             {
                 string sourceLine = ldt;
@@ -146,10 +149,10 @@ namespace LDT3merge
             for (int i = 0; i < files.Length; i++)
             {
                 var filepath = files[i];
-                string[] dataLDT = System.IO.File.ReadAllLines(filepath, Encoding.GetEncoding(28605));
-                var ldtRow = Compute.LDTDat(dataLDT);
                 try
                 {
+                    string[] dataLDT = System.IO.File.ReadAllLines(filepath, Encoding.GetEncoding(28605));
+                    var ldtRow = Compute.LDTDat(dataLDT);
                     foreach (var lrow in ldtRow)
                     {
                         Zieldatei.Write(lrow + "\r\n");
