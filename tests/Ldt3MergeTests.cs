@@ -40,7 +40,7 @@ namespace InfoBoxWebClient.Tests
                     Assert.Equal("2", Control<Label>(form, "lblAnzDat").Text);
                     Assert.True(Control<Button>(form, "btnMerge").Enabled);
 
-                    Invoke(form, "Button1_Click");
+                    Invoke(form, "btnMerge_Click");
                     Assert.True(Control<Label>(form, "lblfertig").Visible);
                 }
 
@@ -79,9 +79,9 @@ namespace InfoBoxWebClient.Tests
                 {
                     typeof(Form1).GetField("Zieldateiname", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, zieldatei);
                     form.Show();
-                    Invoke(form, "Button1_Click");
+                    Invoke(form, "btnMerge_Click");
                     WriteLdt3("quelle/zweite.ldt", "LAB001", "Zweiter", DateTime.Now);
-                    Invoke(form, "Button1_Click");
+                    Invoke(form, "btnMerge_Click");
                     Assert.True(Control<Label>(form, "lblfertig").Visible);
                 }
 

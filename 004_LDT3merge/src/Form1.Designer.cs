@@ -226,7 +226,7 @@ namespace LDT3merge
             [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             set
             {
-                global::System.EventHandler handler = Button1_Click;
+                global::System.EventHandler handler = btnMerge_Click;
                 if (_btnMerge is not null)
                 {
                     _btnMerge.Click -= handler;

@@ -83,7 +83,7 @@ namespace LDT3merge
             }
         }
 
-        private void Button1_Click(object? sender, EventArgs? e)
+        private void btnMerge_Click(object? sender, EventArgs? e)
         {
             btnMerge.Enabled = false;
             int ldtcount = 0;
