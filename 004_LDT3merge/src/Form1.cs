@@ -93,10 +93,10 @@ namespace LDT3merge
             ProgressBar1.Maximum = System.IO.Directory.GetFiles(Quellpfad, "*.ldt").Count() + 4;
             ProgressBar1.Value = 0;
 
-            string[] lastFile = System.IO.Directory.GetFiles(Quellpfad, "*.ldt");
+            string[] sourceFiles = System.IO.Directory.GetFiles(Quellpfad, "*.ldt");
             // First() needs at least one .ldt file. LDTbeginn enables the merge button only when
             // the source folder has some.
-            var lastModime = lastFile
+            var newestFile = sourceFiles
                 .OrderByDescending(f => new System.IO.FileInfo(f).LastWriteTime)
                 .First();
 
@@ -104,7 +104,7 @@ namespace LDT3merge
             // written source file.
             if (HeaderFile == "")
             {
-                Header = lastModime;
+                Header = newestFile;
             }
             else
             {
@@ -119,7 +119,7 @@ namespace LDT3merge
             if (Zieldateiname == "")
             {
                 // Zielpfad is joined by plain concatenation, so it must end with a path separator.
-                zielDateiPfad = Zielpfad + System.IO.Path.GetFileNameWithoutExtension(lastModime) + ".ldt";
+                zielDateiPfad = Zielpfad + System.IO.Path.GetFileNameWithoutExtension(newestFile) + ".ldt";
                 // Code page 28605 is ISO-8859-15. Passing false overwrites an existing target file
                 // instead of appending.
                 Zieldatei = My.MyProject.Computer.FileSystem.OpenTextFileWriter(zielDateiPfad, false, Encoding.GetEncoding(28605));
