@@ -4,14 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using Microsoft.VisualBasic.CompilerServices;
 
 namespace LDT3merge
 {
     public partial class Form1 : Form
     {
         public Form1()
-            : base()
         {
             Load += Form1_LoadAsync;
             Compute = new compute();
@@ -19,16 +17,16 @@ namespace LDT3merge
 
             // AppSettingsReader throws if a key is missing, so every key read here must exist in
             // appSettings.
-            Quellpfad = Conversions.ToString(aSettingsReader.GetValue("Quellpfad", typeof(string)));
-            Zielpfad = Conversions.ToString(aSettingsReader.GetValue("Zielpfad", typeof(string)));
-            Zieldateiname = Conversions.ToString(aSettingsReader.GetValue("Zieldatei", typeof(string)));
-            InfoBoxWebClient = Conversions.ToString(aSettingsReader.GetValue("InfoBoxWebClient", typeof(string)));
-            InfoboxStart = Conversions.ToBoolean(aSettingsReader.GetValue("InfoboxStart", typeof(bool)));
-            InfoboxStop = Conversions.ToBoolean(aSettingsReader.GetValue("InfoboxStop", typeof(bool)));
-            LabAlt = Conversions.ToString(aSettingsReader.GetValue("LabAlt", typeof(string)));
-            LabNeu = Conversions.ToString(aSettingsReader.GetValue("LabNeu", typeof(string)));
-            LabChange = Conversions.ToBoolean(aSettingsReader.GetValue("LabChange", typeof(bool)));
-            HeaderFile = Conversions.ToString(aSettingsReader.GetValue("HeaderDatei", typeof(string)));
+            Quellpfad = (string)aSettingsReader.GetValue("Quellpfad", typeof(string));
+            Zielpfad = (string)aSettingsReader.GetValue("Zielpfad", typeof(string));
+            Zieldateiname = (string)aSettingsReader.GetValue("Zieldatei", typeof(string));
+            InfoBoxWebClient = (string)aSettingsReader.GetValue("InfoBoxWebClient", typeof(string));
+            InfoboxStart = (bool)aSettingsReader.GetValue("InfoboxStart", typeof(bool));
+            InfoboxStop = (bool)aSettingsReader.GetValue("InfoboxStop", typeof(bool));
+            LabAlt = (string)aSettingsReader.GetValue("LabAlt", typeof(string));
+            LabNeu = (string)aSettingsReader.GetValue("LabNeu", typeof(string));
+            LabChange = (bool)aSettingsReader.GetValue("LabChange", typeof(bool));
+            HeaderFile = (string)aSettingsReader.GetValue("HeaderDatei", typeof(string));
 
 
             Header = null;
@@ -169,8 +167,7 @@ namespace LDT3merge
                 }
             }
 
-            var deleteFiles = mergedFiles;
-            foreach (var file in deleteFiles)
+            foreach (var file in mergedFiles)
             {
                 try
                 {

@@ -16,7 +16,7 @@ namespace LDT3merge
             // Header is every line before the first start marker; if the marker is absent
             // FindIndex returns -1 and Take yields nothing.
             int kopfdatende = Array.FindIndex(Content, s => s == "01380008205");
-            return Content.Skip(0).Take(kopfdatende);
+            return Content.Take(kopfdatende);
         }
         public IEnumerable<string> LDTDat(string[] Content)
         {
