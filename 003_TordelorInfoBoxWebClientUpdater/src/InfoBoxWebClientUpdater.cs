@@ -47,7 +47,7 @@ namespace Tordelor.InfoBoxWebClientUpdater
                 AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(ExceptionHandler.HandleUnhandledExceptionEvent);
 
                 // Laden der für das Update verwendeten infoBox-web-Dateien.
-                filePathDoUpdate = DataBox.FilesOfUpdater[0];
+                filePathDoUpdate = DataBox.FilesOfUpdater[(int)DataBox.UpdaterFileEnum.DO_UPDATE];
 
                 // Fehler-Prüfung: do.update-Datei vorhanden?
                 if (!File.Exists(filePathDoUpdate.FullName))
@@ -187,7 +187,7 @@ namespace Tordelor.InfoBoxWebClientUpdater
                 // automatically. If the failure came before the trigger file was assigned, it is
                 // looked up here.
                 ClientToolbox.Logger.Fatal(ex.Message, ex);
-                filePathDoUpdate = filePathDoUpdate ?? DataBox.FilesOfUpdater[0];
+                filePathDoUpdate = filePathDoUpdate ?? DataBox.FilesOfUpdater[(int)DataBox.UpdaterFileEnum.DO_UPDATE];
                 if (File.Exists(filePathDoUpdate.FullName))
                 {
                     ClientToolbox.Logger.Info("Lösche Datei do.update...");
@@ -202,9 +202,8 @@ namespace Tordelor.InfoBoxWebClientUpdater
 
             // Starten der Anwendung danach immer.
             ClientToolbox.Logger.Error("Starte infoBox-webClient...");
-            // Runs after success and after a handled failure. Entry 1 of the updater file list is
-            // taken as the client executable.
-            Process.Start(DataBox.FilesOfUpdater[1].FullName);
+            // Runs after success and after a handled failure.
+            Process.Start(DataBox.FilesOfUpdater[(int)DataBox.UpdaterFileEnum.INFOBOXWEBCLIENT].FullName);
             ClientToolbox.Logger.Info("################################################################################\n");
         }
     }
