@@ -47,20 +47,20 @@ namespace Tordelor.InfoBoxWebClientUpdater.Updates
                 logger.Info("Starte UpdateFileCopy-Update...");
 
                 // Setzen zwischen benötigte Pfade
-                DirectoryInfo dirInfoUpdate = DataBox.PathsOfUpdater[0];
-                // Entry 0 is the update directory, whose parent is the installation directory.
-                // Entry 2 holds the new files to install.
-                DirectoryInfo dirInfoBackup = DataBox.PathsOfUpdater[2];
+                DirectoryInfo dirInfoUpdate = DataBox.PathsOfUpdater[(int)DataBox.UpdaterPathEnum.UPDATER];
+                // The update directory's parent is the installation directory. The tmp directory
+                // holds the new files to install.
+                DirectoryInfo dirInfoTmp = DataBox.PathsOfUpdater[(int)DataBox.UpdaterPathEnum.TMP];
                 // The backup is created inside the update directory and named with a timestamp to
                 // the second, so repeated runs do not overwrite each other.
                 DirectoryInfo dirInfoUpdateBackup = new DirectoryInfo(Path.Combine(dirInfoUpdate.FullName, $"update_backup_{DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss")}"));
 
                 // Fehler-Prüfung: tmp-Update-Verzeichnis vorhanden.
-                if (!dirInfoBackup.Exists)
+                if (!dirInfoTmp.Exists)
                 {
                     // Returning false without throwing lets the main method continue normally to
                     // delete the trigger.
-                    logger.Error($"Update-Verzeichnis nicht vorhanden {dirInfoBackup.FullName}");
+                    logger.Error($"Update-Verzeichnis nicht vorhanden {dirInfoTmp.FullName}");
                     logger.Info("Falls ein Update auf die Version 3.11.x.x durchgeführt wurde, kann der Fehler ignoriert werden.");
                     return false;
                 }
@@ -124,13 +124,13 @@ namespace Tordelor.InfoBoxWebClientUpdater.Updates
                 logger.Info("Installiere neue Dateien");
                 // Files on the exclude list keep their installed version. Subdirectories are
                 // matched by file name only, at any depth.
-                DirectoryCopy(dirInfoBackup.FullName, dirInfoUpdate.Parent.FullName, true, true, excludeList);
+                DirectoryCopy(dirInfoTmp.FullName, dirInfoUpdate.Parent.FullName, true, true, excludeList);
 
                 // Backup des temporären Updateverzeichnisses
-                logger.Info($"Verschiebe tmp-Update-Verzeichnis von {dirInfoBackup.FullName} nach {dirInfoUpdateBackup.FullName}");
+                logger.Info($"Verschiebe tmp-Update-Verzeichnis von {dirInfoTmp.FullName} nach {dirInfoUpdateBackup.FullName}");
                 // Fails if the target already exists. The new files are kept under update_files so
                 // that they are gone from their original place after this run.
-                Directory.Move(dirInfoBackup.FullName, Path.Combine(dirInfoUpdateBackup.FullName, "update_files"));
+                Directory.Move(dirInfoTmp.FullName, Path.Combine(dirInfoUpdateBackup.FullName, "update_files"));
 
                 logger.Info("Beende UpdateFileCopy-Update...");
 
@@ -176,20 +176,19 @@ namespace Tordelor.InfoBoxWebClientUpdater.Updates
             // Dateien kopieren.
             foreach (FileInfo file in sourceDir.GetFiles())
             {
-                // Despite the name, this holds the target path.
-                string sourceFile = Path.Combine(destDirName, file.Name);
+                string destFile = Path.Combine(destDirName, file.Name);
 
                 // Exclude list handling
                 if (excludeList != null &&
                     excludeList.Contains(file.Name))
                 {
-                    logger.Info($"Datei in Exclude-Liste {sourceFile}");
+                    logger.Info($"Datei in Exclude-Liste {destFile}");
                 }
                 else
                 {
                     // Existing targets are overwritten only when the overwrite flag is set.
                     // Otherwise an IOException is thrown and ends the whole step.
-                    file.CopyTo(sourceFile, overwriteFiles);
+                    file.CopyTo(destFile, overwriteFiles);
                 }
             }
 
@@ -199,9 +198,9 @@ namespace Tordelor.InfoBoxWebClientUpdater.Updates
                 foreach (DirectoryInfo subdir in subDirectories)
                 {
                     // Zielpfad des Unterverzeichnisses
-                    string sourceFile = Path.Combine(destDirName, subdir.Name);
+                    string destSubDirName = Path.Combine(destDirName, subdir.Name);
                     // Copy everything from subdirectory
-                    DirectoryCopy(subdir.FullName, sourceFile, overwriteFiles, copySubDirs, excludeList);
+                    DirectoryCopy(subdir.FullName, destSubDirName, overwriteFiles, copySubDirs, excludeList);
                 }
             }
         }
