@@ -77,7 +77,7 @@ namespace Tordelor.InfoBoxWebClientUpdater.Updates
                 {
 					// The stamp is fixed to 3.20 with this update's number as build; revision
 					// stays local, so revision 7 gives Version=3.20.5.7.
-					var version = $"Version={3}.{20}.{VersionNumber}.{DataBox.LocalConfigVersion.Revision}";
+					var version = $"Version=3.20.{VersionNumber}.{DataBox.LocalConfigVersion.Revision}";
 					logger.Info($@"Versionen: {DataBox.LocalConfigVersion} <--> {DataBox.UpdateConfigVersion} <--> {version}");
 					logger.Info($"Aktualisiere Versionsnummer zu...{version}");
 					localConfig.SetVersionConfigValue("TORDELORConfiguration", "type", version);

@@ -46,7 +46,7 @@ namespace Tordelor.InfoBoxWebClientUpdater.Updates
 				{
 					// Fixed to 3.20 with this update's number as build; revision 7 gives
 					// Version=3.20.4.7.
-					var version = $"Version={3}.{20}.{VersionNumber}.{DataBox.LocalConfigVersion.Revision}";
+					var version = $"Version=3.20.{VersionNumber}.{DataBox.LocalConfigVersion.Revision}";
 					logger.Info($@"Versionen: {DataBox.LocalConfigVersion} <--> {DataBox.UpdateConfigVersion} <--> {version}");
 					logger.Info($"Aktualisiere Versionsnummer zu...{version}");
 					localConfig.SetVersionConfigValue("TORDELORConfiguration", "type", version);
