@@ -202,26 +202,26 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
             if (value.Length > 0)
             {
                 int blockArea = this.rsaKeySize / 16 - 6;
-                int work;
-                if (value.Length == 0) work = 0;
+                int blockCount;
+                if (value.Length == 0) blockCount = 0;
                 else
                 {
-                    work = value.Length / blockArea;
-                    if (value.Length % blockArea > 0) work++;
+                    blockCount = value.Length / blockArea;
+                    if (value.Length % blockArea > 0) blockCount++;
                 }
 
-                for (int i = 0; i < work; i++)
+                for (int i = 0; i < blockCount; i++)
                 {
-                    if (work - 1 == i)
+                    if (blockCount - 1 == i)
                         result.Add(value.Substring(blockArea * i));
                     else
                         result.Add(value.Substring(blockArea * i, blockArea));
                 }
 
-                for (int i = 0; i < work; i++)
+                for (int i = 0; i < blockCount; i++)
                 {
-                    String work2 = result[i];
-                    byte[] data = TordelorConvert.TextString2ByteArray(ref work2);
+                    String block = result[i];
+                    byte[] data = TordelorConvert.TextString2ByteArray(ref block);
                     byte[] cipher = this.rsaCryptoServiceProvider.Encrypt(data, false);
                     result[i] = TordelorConvert.ByteArray2TextString(ref cipher);
                 }

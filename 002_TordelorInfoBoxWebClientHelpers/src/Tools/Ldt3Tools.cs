@@ -135,22 +135,22 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
                         if (fileContent[counter].Contains("Obj_0060"))
                         {
                             i = i + 1;
-                            string befuendner = string.Empty;
+                            string testResult = string.Empty;
                             for (int z = i; z < fileContent.Length - 1; z++, i++)
                             {
                                 var feldKennung = fileContent[z].Substring(3, 4);
                                 var feldInhalt = fileContent[z].Substring(7);
                                 if (feldKennung == "8410")
                                 {
-                                    befuendner = befuendner + feldInhalt;
+                                    testResult = testResult + feldInhalt;
                                 }
                                 else if (feldKennung == "8420")
                                 {
-                                    befuendner = befuendner + " (" + feldInhalt + ")";
+                                    testResult = testResult + " (" + feldInhalt + ")";
                                 }
                                 else if (fileContent[z].Contains("Obj_0060"))
                                 {
-                                    result.Add(befuendner);
+                                    result.Add(testResult);
                                     counter = i;
                                     break;
                                 }

@@ -56,17 +56,17 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
         public static T DeserializeStreamToType<T>(Stream stream) where T : class
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            T gameResults = formatter.Deserialize(stream) as T;
-            return gameResults;
+            T result = formatter.Deserialize(stream) as T;
+            return result;
         }
 
         public static T DeserializeByteArrayToType<T>(Byte[] stream) where T : class
         {
             BinaryFormatter formatter = new BinaryFormatter();
             MemoryStream memstream = new MemoryStream(stream);
-            T gameResults = formatter.Deserialize(memstream) as T;
+            T result = formatter.Deserialize(memstream) as T;
             memstream.Close();
-            return gameResults;
+            return result;
         }
 
         public static Byte[] SerializeTypeToByteArray<T>(T input) where T : class
