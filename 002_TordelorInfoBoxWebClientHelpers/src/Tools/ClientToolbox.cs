@@ -999,18 +999,18 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
             // neutral resources. Only Icon and Bitmap entries are added, keyed by resource name.
             // Adding a key that is already present adds a second image rather than replacing the
             // first.
-            foreach (var obj in Resources.ResourceManager.GetResourceSet(AssemblyConfig.GetAppCultureInfo(), true, true))
+            foreach (DictionaryEntry entry in Resources.ResourceManager.GetResourceSet(AssemblyConfig.GetAppCultureInfo(), true, true))
             {
-                if (((DictionaryEntry)obj).Value.GetType() == typeof(Icon))
+                if (entry.Value.GetType() == typeof(Icon))
                 {
-                    Icon icon = (Icon)((DictionaryEntry)obj).Value;
-                    imageList.Images.Add((string)((DictionaryEntry)obj).Key, icon);
+                    Icon icon = (Icon)entry.Value;
+                    imageList.Images.Add((string)entry.Key, icon);
                 }
                 else
-                if (((DictionaryEntry)obj).Value.GetType() == typeof(Bitmap))
+                if (entry.Value.GetType() == typeof(Bitmap))
                 {
-                    Bitmap icon = (Bitmap)((DictionaryEntry)obj).Value;
-                    imageList.Images.Add((string)((DictionaryEntry)obj).Key, icon);
+                    Bitmap bitmap = (Bitmap)entry.Value;
+                    imageList.Images.Add((string)entry.Key, bitmap);
                 }
             }
         }
@@ -1023,9 +1023,9 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
         public static StructsEnumCodes.LogLevel GetCheckedLogLevel(StructsEnumCodes.LogLevel valueToCheck)
         {
             int levelValue = (int)valueToCheck;
-            // Values 0 to 7 inclusive pass through unchanged; any other integer, including
+            // Values from CLIENT to OFF pass through unchanged; any other integer, including
             // negative or out-of-range casts, falls back to CLIENT.
-            if (levelValue >= 0 && levelValue <= 7)
+            if (levelValue >= (int)StructsEnumCodes.LogLevel.CLIENT && levelValue <= (int)StructsEnumCodes.LogLevel.OFF)
             {
                 return valueToCheck;
             }
@@ -1104,10 +1104,10 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
         /// <param name="logLevel">StructsEnumCodes.LogLevel.</param>
         public static void SetLogLevel(StructsEnumCodes.LogLevel logLevel)
         {
-            StructsEnumCodes.LogLevel l = GetCheckedLogLevel(logLevel);
-            // GetCheckedLogLevel maps anything outside 0..7 to CLIENT, so this early return fires
-            // only when INVALID itself has a value in 0..7.
-            if (l == StructsEnumCodes.LogLevel.INVALID)
+            StructsEnumCodes.LogLevel level = GetCheckedLogLevel(logLevel);
+            // GetCheckedLogLevel maps anything outside CLIENT..OFF to CLIENT, so this early return
+            // fires only when INVALID itself has a value in that range.
+            if (level == StructsEnumCodes.LogLevel.INVALID)
                 return;
 
             var repositories = LogManager.GetAllRepositories();
@@ -1117,22 +1117,22 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
                 // ToString of the log level must match a level name in the repository's LevelMap.
                 // A name it lacks, such as CLIENT when no such level is configured, makes the
                 // indexer return null; a null Threshold then throws.
-                r.Threshold = r.LevelMap[l.ToString()];
+                r.Threshold = r.LevelMap[level.ToString()];
                 // The cast assumes each repository is a log4net Hierarchy, the default repository
                 // type; any other repository type throws InvalidCastException here.
                 var hierarchy = (Hierarchy)r;
                 var loggers = hierarchy.GetCurrentLoggers();
-                foreach (var l1 in loggers)
+                foreach (var logger in loggers)
                 {
-                    ((Logger)l1).Level = hierarchy.LevelMap[l.ToString()];
+                    ((Logger)logger).Level = hierarchy.LevelMap[level.ToString()];
                 }
             }
 
             // After all repositories are updated, the root logger of the default repository is
             // also set, so loggers created later without their own level inherit the new level.
-            Hierarchy hierarchy1 = (Hierarchy)LogManager.GetRepository();
-            Logger rootLogger = hierarchy1.Root;
-            rootLogger.Level = hierarchy1.LevelMap[l.ToString()];
+            Hierarchy defaultHierarchy = (Hierarchy)LogManager.GetRepository();
+            Logger rootLogger = defaultHierarchy.Root;
+            rootLogger.Level = defaultHierarchy.LevelMap[level.ToString()];
         }
 
         #endregion Tools
