@@ -66,7 +66,7 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
                 // AssemblyInfo reports for the entry assembly.
                 if (string.IsNullOrEmpty(licensePath))
                 {
-                    this.licensePath = Path.Combine(new AssemblyInfo(Assembly.GetEntryAssembly()).Directory, "licenses").ToString();
+                    this.licensePath = Path.Combine(new AssemblyInfo(Assembly.GetEntryAssembly()).Directory, "licenses");
                 }
                 else
                 {

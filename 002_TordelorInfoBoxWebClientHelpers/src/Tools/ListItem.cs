@@ -64,9 +64,9 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Tools
         public override string ToString()
         {
             if (Key?.GetType() == typeof(FileInfo))
-                return ((FileInfo)System.Convert.ChangeType(Key, typeof(FileInfo))).Name;
+                return ((FileInfo)(object)Key).Name;
             else if (Key?.GetType() == typeof(Report))
-                return ((Report)System.Convert.ChangeType(Key, typeof(Report))).Name;
+                return ((Report)(object)Key).Name;
             else
                 return Value?.ToString() ?? string.Empty;
         }
