@@ -639,26 +639,25 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
         {
             try
             {
-                // Reloading from fileContent wipes the highlights of the previous search before
-                // new ones are applied.
-                string tempContent = fileContent;
                 // Cleared first, so that after an empty or unmatched search the prev and next
                 // buttons do nothing.
                 indices.Clear();
 
+                // Reloading from fileContent wipes the highlights of the previous search before
+                // new ones are applied.
                 if (isRtfDoc)
                 {
-                    richTextBoxContent.Rtf = tempContent;
+                    richTextBoxContent.Rtf = fileContent;
                 }
                 else
                 {
-                    richTextBoxContent.Text = tempContent;
+                    richTextBoxContent.Text = fileContent;
                 }
                 // Measured on the text just reloaded, which the hits below are taken from.
-                int occurrencesTotal = richTextBoxContent.Text.LastIndexOf(textBoxSearch.Text, StringComparison.CurrentCultureIgnoreCase) ;
+                int lastHit = richTextBoxContent.Text.LastIndexOf(textBoxSearch.Text, StringComparison.CurrentCultureIgnoreCase) ;
 
                 // Remain "plain view" without search, if there is no match.
-                if (occurrencesTotal < 0)
+                if (lastHit < 0)
                 {
                     return;
                 }
@@ -671,11 +670,11 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 
                     currentSearchString = textBoxSearch.Text;
 
-                    // occurrencesTotal is the position of the last hit, not a count, so the loop
-                    // stops once start has passed it. For "abcabc" and "bc": the last hit is at 4.
-                    // Starting at 0, the first pass finds 1 and moves start to 1 + 2 = 3. The
-                    // second pass finds 4 and moves start to 6. The result is indices = [1, 4].
-                    while (start <= occurrencesTotal)
+                    // The loop stops once start has passed the last hit. For "abcabc" and "bc":
+                    // the last hit is at 4. Starting at 0, the first pass finds 1 and moves start
+                    // to 1 + 2 = 3. The second pass finds 4 and moves start to 6. The result is
+                    // indices = [1, 4].
+                    while (start <= lastHit)
                     {
                         // With RichTextBoxFinds.None the match is case-insensitive, like the
                         // IndexOf calls. The hit is selected, as Mono's Find does not, so that

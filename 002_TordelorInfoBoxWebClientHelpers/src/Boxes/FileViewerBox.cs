@@ -109,7 +109,6 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 	    {
 	    	try
 	    	{
-		    	var text = this.fileContent;
 		    	// The start of the last hit in the displayed text bounds the loop below.
 		    	var end = this.richTextBoxContent.Text.LastIndexOf(textBoxSearch.Text, StringComparison.CurrentCultureIgnoreCase);
 		    	this.indices.Clear();
@@ -117,10 +116,10 @@ namespace Tordelor.InfoBoxWebClient.Helpers.Boxes
 	    		// Reloading the content removes the previous yellow highlighting before new hits
 	    		// are marked.
 	    		if (isRtfDoc) {
-		    		this.richTextBoxContent.Rtf = text;
+		    		this.richTextBoxContent.Rtf = this.fileContent;
 	    		}
 	    		else {
-		    		this.richTextBoxContent.Text = text;
+		    		this.richTextBoxContent.Text = this.fileContent;
 	    		}
 		    	
 		    	if (end < 0) {
