@@ -102,12 +102,12 @@ namespace Tordelor.InfoBoxWebClient
             infoBoxWebClientConfig.CallSilent = mblnSilent;
 			infoBoxWebClientConfig.CallIfLdtNo = mblnIfLDTNo;
             infoBoxWebClientConfig.CallForceUpdate = mblnForceUpdate;
-            base.Font = ClientToolbox.DefaultFontSansSerif;
+            Font = ClientToolbox.DefaultFontSansSerif;
 			// The tabs exist only after InitializeComponent, so the ClientConfig and
 			// ConvertFunction assignments below must stay after it.
 			InitializeComponent();
-			base.Icon = Resources.webClient;
-			base.Text = new AssemblyInfo((Assembly.GetExecutingAssembly())).Title;
+			Icon = Resources.webClient;
+			Text = new AssemblyInfo(Assembly.GetExecutingAssembly()).Title;
 			tabPageArchiveTab.ClientConfig = infoBoxWebClientConfig;
 			tabPageConfigTab.ClientConfig = infoBoxWebClientConfig;
 			tabPageRequestTab.ClientConfig = infoBoxWebClientConfig;
@@ -405,20 +405,20 @@ namespace Tordelor.InfoBoxWebClient
 			tabPageArchiveTab.Name = "tabPageArchiveTab";
 			tabPageArchiveTab.Size = new System.Drawing.Size(700, 588);
 			tabPageArchiveTab.TabIndex = 0;
-			base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
-			base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			base.AutoSize = true;
-			base.ClientSize = new System.Drawing.Size(712, 616);
-			base.Controls.Add(tabControl);
+			AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+			AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			AutoSize = true;
+			ClientSize = new System.Drawing.Size(712, 616);
+			Controls.Add(tabControl);
 			BackColor = System.Drawing.Color.FromArgb(219, 229, 244);
-			base.Margin = new System.Windows.Forms.Padding(2, 1, 2, 1);
-			base.MinimumSize = new System.Drawing.Size(720, 650);
-			base.Name = "MainForm";
-			base.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+			Margin = new System.Windows.Forms.Padding(2, 1, 2, 1);
+			MinimumSize = new System.Drawing.Size(720, 650);
+			Name = "MainForm";
+			StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			Text = "Galdera infoBoxWebClient";
-			base.FormClosing += new System.Windows.Forms.FormClosingEventHandler(MainForm_FormClosing);
-			base.Load += new System.EventHandler(MainForm_Load);
-			base.Shown += new System.EventHandler(MainForm_Shown);
+			FormClosing += new System.Windows.Forms.FormClosingEventHandler(MainForm_FormClosing);
+			Load += new System.EventHandler(MainForm_Load);
+			Shown += new System.EventHandler(MainForm_Shown);
 			tabControl.ResumeLayout(false);
 			tabPageRequest.ResumeLayout(false);
 			tabPageConfig.ResumeLayout(false);
