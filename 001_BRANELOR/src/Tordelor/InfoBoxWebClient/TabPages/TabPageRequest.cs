@@ -80,9 +80,9 @@ namespace Tordelor.InfoBoxWebClient.TabPages {
 			try {
 				this.richTextBoxLabData.Rtf = this.ClientConfig.ParamLaborInfoKundenRTF;
 
-				var assenblyInfo = new AssemblyInfo();
+				var assemblyInfo = new AssemblyInfo();
 
-				var logoFileName = assenblyInfo.Directory + System.IO.Path.DirectorySeparatorChar + infoBoxWebClientConfig.ParamLabLogo;
+				var logoFileName = assemblyInfo.Directory + System.IO.Path.DirectorySeparatorChar + infoBoxWebClientConfig.ParamLabLogo;
 
 				if (System.IO.File.Exists(logoFileName))
 					this.pictureBoxLogo.Image = Image.FromFile(logoFileName);

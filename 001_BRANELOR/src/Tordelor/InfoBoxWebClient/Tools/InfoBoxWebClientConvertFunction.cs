@@ -118,9 +118,9 @@ namespace Tordelor.InfoBoxWebClient.Tools
 
                     List<string> key2InfoboxGet;
 
-                    var tickDauerMs = DateTime.Now.Ticks.ToString();
-                    var enc2Buffer = tickDauerMs + "|||" + this.ClientConfig.ParamEinsender + "|||" + this.userPasswordPrompt;
-                    var checkSum = infoBoxCrypt.Signature(tickDauerMs + enc2Buffer);
+                    var dateTimeTicks = DateTime.Now.Ticks.ToString();
+                    var enc2Buffer = dateTimeTicks + "|||" + this.ClientConfig.ParamEinsender + "|||" + this.userPasswordPrompt;
+                    var checkSum = infoBoxCrypt.Signature(dateTimeTicks + enc2Buffer);
 
                     var client = new StringBuilder(string.Empty);
                     client.AppendLine("webClient\t\t" + this.ClientConfig.AppVersion);
@@ -128,7 +128,7 @@ namespace Tordelor.InfoBoxWebClient.Tools
                     client.AppendLine("Service Pack\t" + Environment.OSVersion.ServicePack);
                     client.Append("Version\t\t" + Environment.OSVersion.VersionString);
 
-                    this.infoBoxContainer.Set2KeyGet(infoBoxCrypt.PublicKey, this.rsaCryptKeySize, this.aesCryptKeySize, this.shaCryptKeySize, infoBoxCrypt.EncryptAes(enc2Buffer)[0], tickDauerMs, checkSum, client.ToString());
+                    this.infoBoxContainer.Set2KeyGet(infoBoxCrypt.PublicKey, this.rsaCryptKeySize, this.aesCryptKeySize, this.shaCryptKeySize, infoBoxCrypt.EncryptAes(enc2Buffer)[0], dateTimeTicks, checkSum, client.ToString());
                     key2InfoboxGet = this.DoFunctionString(this.infoBoxContainer);
                     if (key2InfoboxGet.Count == 0)
                     {
@@ -353,19 +353,19 @@ namespace Tordelor.InfoBoxWebClient.Tools
             {
                 ClientToolbox.Logger.Info("Update abrufen...");
 
-                var asI = new AssemblyInfo();
-                if (!File.Exists(asI.Path))
+                var assemblyInfo = new AssemblyInfo();
+                if (!File.Exists(assemblyInfo.Path))
                 {
                     return false;
                 }
 
                 // get file update information from server
                 List<StructsEnumCodes.ListItem> files2Write = this.DownloadUpdates(
-                    asI.Version,
+                    assemblyInfo.Version,
                     this.ClientConfig.ParamLaborInfoSecureSignatur,
-                    File.ReadAllBytes(asI.Path).Length);
+                    File.ReadAllBytes(assemblyInfo.Path).Length);
 
-                var updates = new DirectoryInfo(Path.Combine(asI.Directory, "updates"));
+                var updates = new DirectoryInfo(Path.Combine(assemblyInfo.Directory, "updates"));
 
                 if (!updates.Exists)
                 {
@@ -435,8 +435,8 @@ namespace Tordelor.InfoBoxWebClient.Tools
             {
                 if (!ClientToolbox.CheckPathExist(this.ClientConfig.ParamArchivPfad))
                 {
-                    var ex = string.Format("Der Archiv-Pfad <{0}> existiert nicht!", this.ClientConfig.ParamArchivPfad);
-                    throw new IOException(ex);
+                    var message = string.Format("Der Archiv-Pfad <{0}> existiert nicht!", this.ClientConfig.ParamArchivPfad);
+                    throw new IOException(message);
                 }
 
                 DateTime now = DateTime.Now;
@@ -884,13 +884,13 @@ namespace Tordelor.InfoBoxWebClient.Tools
                             progressBar.PerformStep();
                         }
 
-                        var progressResultMessage2 = new StringBuilder();
-                        progressResultMessage2.Append("{0} Datei");
-                        if (serverFileList.Count > 1) progressResultMessage2.Append("en");
-                        progressResultMessage2.Append(" in {1} gespeichert.");
+                        var savedResultMessage = new StringBuilder();
+                        savedResultMessage.Append("{0} Datei");
+                        if (serverFileList.Count > 1) savedResultMessage.Append("en");
+                        savedResultMessage.Append(" in {1} gespeichert.");
 
                         ClientToolbox.Logger.Info(string.Format(
-                            progressResultMessage2.ToString(),
+                            savedResultMessage.ToString(),
                             serverFileList.Count,
                             this.ClientConfig.ParamSavePfad));
 
@@ -930,10 +930,10 @@ namespace Tordelor.InfoBoxWebClient.Tools
                     throw new ApplicationException("Es konnte nicht auf Software-Updates geprüft werden!");
                 }
 
-                var asI = new AssemblyInfo();
-                var dl = new DirectoryInfo(asI.Directory);
+                var assemblyInfo = new AssemblyInfo();
+                var assemblyDirectory = new DirectoryInfo(assemblyInfo.Directory);
 
-                foreach (FileInfo fi in dl.GetFiles())
+                foreach (FileInfo fi in assemblyDirectory.GetFiles())
                 {
                     if (fi.Name != "user.config" && !fi.Name.Contains("vshost"))
                     {
