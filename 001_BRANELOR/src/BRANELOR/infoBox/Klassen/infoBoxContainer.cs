@@ -172,8 +172,8 @@ namespace BRANELOR.infoBox.Klassen
                                 if (li2.ValueBytes != null)
                                 {
                                     xAttrib = xDataDoc.CreateAttribute("Bytes");
-                                    // Comp_All leaves file bytes unzipped here because line 239
-                                    // zips the whole document anyway.
+                                    // Comp_All leaves file bytes unzipped here because the whole document is
+                                    // zipped below anyway.
                                     if (pCompressMode == eCompressMode.Comp_FilesOnly)
                                     {
                                         bCompressed = zip.CompressByteArray(li2.ValueBytes);
@@ -230,8 +230,8 @@ namespace BRANELOR.infoBox.Klassen
                         BRANELORZip zip = new BRANELORZip();
 
                         // Assigning TypeString below resets the compress mode to Comp_FilesOnly
-                        // through InitFields, so the caller's mode is saved here and restored on
-                        // line 285.
+                        // through InitFields, so the caller's mode is saved here and restored once
+                        // the fields are read.
                         eCompressMode bComp = pCompressMode;
                         // alles auspacken
                         XmlDataDocument xDataDoc = new XmlDataDocument();

@@ -67,8 +67,8 @@ internal class ConfigFileEditor {
     private XmlNode CheckXMLPath(string xmlPath, bool AtFirst) {
         try {
             XmlNode node;
-            XmlNode knoten2;
-            node = (XmlNode)xmlDoc.SelectSingleNode(xmlPath);
+            XmlNode pathNode;
+            node = xmlDoc.SelectSingleNode(xmlPath);
             if (node == null) {
                 // The path is split on '/', so it must be a plain element chain with no predicates
                 // or attributes. Each prefix is then looked up in turn, e.g. "configuration", then
@@ -82,22 +82,22 @@ internal class ConfigFileEditor {
                     else {
                         xmlPath = xmlPath + @"/" + wert;
                     }
-                    knoten2 = (XmlNode)xmlDoc.SelectSingleNode(xmlPath);
-                    if (knoten2 == null) {
-                        knoten2 = (XmlNode)xmlDoc.CreateElement(wert);
+                    pathNode = xmlDoc.SelectSingleNode(xmlPath);
+                    if (pathNode == null) {
+                        pathNode = xmlDoc.CreateElement(wert);
                         //wenn noetig, Pfad anlegen
                         if (AtFirst) {
                             // node is still null when the very first segment is missing, so this
                             // only works when the root element already exists.
-                            node.InsertBefore(knoten2, node.FirstChild);
+                            node.InsertBefore(pathNode, node.FirstChild);
                         }
                         else {
-                            node.AppendChild(knoten2);
+                            node.AppendChild(pathNode);
                         }
                     }
                     // The next segment is looked up or created under the node found or created
                     // here.
-                    node = knoten2;
+                    node = pathNode;
                 }
             }
             return node;
@@ -112,8 +112,8 @@ internal class ConfigFileEditor {
             XmlNode node = null;
             // With no ID, this matches the first node that has the otherName attribute at all,
             // whatever its value.
-            if (string.IsNullOrEmpty(xmlID)) node = (XmlNode)xmlDoc.SelectSingleNode(xmlPfad + "[@" + otherName + "]");
-            else node = (XmlNode)xmlDoc.SelectSingleNode(xmlPfad + "[@" + otherName + "='" + xmlID + "']");
+            if (string.IsNullOrEmpty(xmlID)) node = xmlDoc.SelectSingleNode(xmlPfad + "[@" + otherName + "]");
+            else node = xmlDoc.SelectSingleNode(xmlPfad + "[@" + otherName + "='" + xmlID + "']");
             return node;
         }
         catch (Exception exp) {
@@ -125,7 +125,7 @@ internal class ConfigFileEditor {
         try {
             // Matches by the name attribute. This is the lookup used for parameter, endpoint and
             // version entries.
-            return (XmlNode)xmlDoc.SelectSingleNode(xmlPfad + "[@name='" + xmlID + "']");
+            return xmlDoc.SelectSingleNode(xmlPfad + "[@name='" + xmlID + "']");
         }
         catch (Exception exp) {
             throw new InvalidOperationException("Fehler bei GetKonfigNode()!", exp);
@@ -453,25 +453,25 @@ internal class ConfigFileEditor {
         // which is wrapped below.
         string strOrig = xmlDoc.OuterXml;
         try {
-            XmlNode node = (XmlNode)xmlDoc.SelectSingleNode(strProxyPfad);
+            XmlNode node = xmlDoc.SelectSingleNode(strProxyPfad);
             node.Attributes["enabled"].Value = "False";
             node.Attributes["useDefaultCredentials"].Value = "False";
 
-            node = (XmlNode)xmlDoc.SelectSingleNode(@"configuration/system.net/defaultProxy/proxy");
+            node = xmlDoc.SelectSingleNode(@"configuration/system.net/defaultProxy/proxy");
             node.Attributes["autoDetect"].Value = "Unspecified";
             node.Attributes["bypassonlocal"].Value = "Unspecified";
             node.Attributes["usesystemdefault"].Value = "False";
 
-            node = (XmlNode)xmlDoc.SelectSingleNode(@"configuration/system.serviceModel/bindings/basicHttpBinding/binding/security");
+            node = xmlDoc.SelectSingleNode(@"configuration/system.serviceModel/bindings/basicHttpBinding/binding/security");
             node.Attributes["mode"].Value = "None";
 
-            node = (XmlNode)xmlDoc.SelectSingleNode(@"configuration/system.serviceModel/bindings/basicHttpBinding/binding/security/transport");
+            node = xmlDoc.SelectSingleNode(@"configuration/system.serviceModel/bindings/basicHttpBinding/binding/security/transport");
             node.Attributes["proxyCredentialType"].Value = "Windows";
 
-            node = (XmlNode)xmlDoc.SelectSingleNode(@"configuration/system.serviceModel/bindings/wsHttpBinding/binding/security");
+            node = xmlDoc.SelectSingleNode(@"configuration/system.serviceModel/bindings/wsHttpBinding/binding/security");
             node.Attributes["mode"].Value = "Transport";
 
-            node = (XmlNode)xmlDoc.SelectSingleNode(@"configuration/system.serviceModel/bindings/wsHttpBinding/binding/security/transport");
+            node = xmlDoc.SelectSingleNode(@"configuration/system.serviceModel/bindings/wsHttpBinding/binding/security/transport");
             node.Attributes["proxyCredentialType"].Value = "Windows";
 
 

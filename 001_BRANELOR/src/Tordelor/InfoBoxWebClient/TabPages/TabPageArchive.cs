@@ -223,10 +223,10 @@ namespace Tordelor.InfoBoxWebClient.TabPages
                 checkedFiles.Clear();
 
                 int imageIndex = imageListArchive.Images.IndexOfKey("doctor");
-                TreeNode archivRoodtTreeNode = new TreeNode("Archiv", imageIndex, imageIndex);
+                TreeNode archivRootTreeNode = new TreeNode("Archiv", imageIndex, imageIndex);
 
                 treeViewArchiveFiles.Nodes.Clear();
-                treeViewArchiveFiles.Nodes.Add(archivRoodtTreeNode);
+                treeViewArchiveFiles.Nodes.Add(archivRootTreeNode);
 
                 // Without an archive path, only the bare root node is shown.
                 if (!string.IsNullOrEmpty(ClientConfig.ParamArchivPfad))
@@ -234,15 +234,15 @@ namespace Tordelor.InfoBoxWebClient.TabPages
                     DirectoryInfo archivPath = new DirectoryInfo(ClientConfig.ParamArchivPfad);
                     if (archivPath.Exists)
                     {
-                        AddElements(archivRoodtTreeNode, archivPath);
+                        AddElements(archivRootTreeNode, archivPath);
 
-                        TreeNode currentTreeNode = archivRoodtTreeNode;
+                        TreeNode currentTreeNode = archivRootTreeNode;
 
                         // Zum aktuell Pfad expandieren
                         DateTime now = DateTime.Now;
                         // The expected node paths mirror the archive layout yyyy\MM\dd below the
                         // root node.
-                        string yearPath = archivRoodtTreeNode.FullPath + treeViewArchiveFiles.PathSeparator + now.ToString("yyyy");
+                        string yearPath = archivRootTreeNode.FullPath + treeViewArchiveFiles.PathSeparator + now.ToString("yyyy");
                         string monthPath = yearPath + treeViewArchiveFiles.PathSeparator + now.ToString("MM");
                         string dayPath = monthPath + treeViewArchiveFiles.PathSeparator + now.ToString("dd");
 

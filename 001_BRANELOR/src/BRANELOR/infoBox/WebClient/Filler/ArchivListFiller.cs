@@ -34,7 +34,7 @@ namespace BRANELOR.infoBox.WebClient.Filler
             {
                 archivFileList.Add(Path.GetFileName(mArchivParser.getFileList(archivPath)[i]));
 
-                // splitFileName must run before getSenderToken on line 40, because the sender cell
+                // splitFileName must run before getSenderToken below, because the sender cell
                 // reads the token taken from this file name.
                 DateTime d = fns.splitFileName(mArchivParser.getFileList(archivPath)[i]);
 
