@@ -27,7 +27,7 @@ namespace Tordelor.InfoBoxWebClient.Properties
 			{
 				if (object.ReferenceEquals(resourceMan, null))
 				{
-					ResourceManager resourceManager = (resourceMan = new ResourceManager("Tordelor.InfoBoxWebClient.Properties.Resources", typeof(Resources).Assembly));
+					resourceMan = new ResourceManager("Tordelor.InfoBoxWebClient.Properties.Resources", typeof(Resources).Assembly);
 				}
 				return resourceMan;
 			}
