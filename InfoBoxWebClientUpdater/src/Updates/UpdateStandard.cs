@@ -13,7 +13,7 @@ namespace Tordelor.InfoBoxWebClientUpdater.Updates
     /// </summary>
     public sealed class UpdateStandard : UpdateBase
     {
-        #region Implementation of IUpdate
+        #region Implementation of UpdateBase
 
         /// <summary>
         /// Versionsnummer des Updates

@@ -11,7 +11,7 @@ namespace Tordelor.InfoBoxWebClientUpdater.Updates
 	/// </summary>
 	public sealed class UpdateVersionTo_3_20 : UpdateBase
 	{
-		#region Implementation of IUpdate
+		#region Implementation of UpdateBase
 
 		/// <summary>
 		/// Versionsnummer des Updates
